@@ -1,0 +1,5 @@
+namespace Eldetec.Controls;
+
+public partial class EntryView : StackLayout
+{
+}

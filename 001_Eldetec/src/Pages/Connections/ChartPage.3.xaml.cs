@@ -1,0 +1,20 @@
+using LormeMex.Maui;
+using ISocialAPI.Helpers.ModelsView;
+using Microsoft.Maui;
+using static ISocialAPI.ModelsAPI.ConnectionsData;
+
+namespace Eldetec.Pages.Connections;
+
+public partial class ChartPage : BaseContentPage
+{
+    private sealed partial class ChartHelper
+    {
+
+        /// <summary>
+        /// Does no setup, so a new ChartHelper starts with only its field defaults.
+        /// </summary>
+        public ChartHelper()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Eldetec.Models.Data;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Eldetec.Services.Contacts
+{
+    /// <summary>
+    /// Reads device contacts.
+    /// </summary>
+    public interface IContactsService
+    {
+        /// <summary>
+        /// countryCode is passed in for interpreting the contacts' phone numbers.
+        /// </summary>
+        Task<IEnumerable<Contact>> GetContactsAsync(string countryCode);
+    }
+}

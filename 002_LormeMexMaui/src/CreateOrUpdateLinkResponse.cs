@@ -1,0 +1,6 @@
+namespace LormeMex.Maui
+{
+    public class CreateOrUpdateLinkResponse
+    {
+    }
+}
