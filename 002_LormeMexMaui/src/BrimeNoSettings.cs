@@ -1,4 +1,3 @@
-using Android.Content;
 
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Storage;
