@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using Eldetec.Models.Configuration;
 using Eldetec.Services.Cache;
-using Eldetec.Services.Log;
+using Eldetec.Services.Logging;
 using Eldetec.Services.Navigation;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
@@ -57,7 +57,7 @@ public partial class App : Application
 
         OneSignalSDK.DotNet.OneSignal.Initialize(_appConfig.OneSignalConfig.ApiKey);
 
-        LormeMex.Maui.LormeMex.Instance.SetApiKey(appConfig.AppLinkConfig.ApiKey, OnDeferredLinkFound);
+        LormeMex.Maui.LormeMex.Instance.SetApiKey(appConfig.AppLinkConfig.ApiKey, OnDeferredLinkFound, appConfig.AppLinkConfig.ApiUrl);
 
         _navigation.SetSplash();
     }
@@ -261,7 +261,7 @@ public partial class App : Application
             // A short wait before navigating, so the shell set up by SetSplash can settle first.
             await Task.Delay(500);
 
-            await _navigation.GoToAsync(nameof(ViewModels.UserProfile.AppUpdateViewModel), true);
+            await _navigation.GoToAsync(nameof(ViewModels.Shared.AppUpdateViewModel), true);
         }
     }
 }

@@ -62,7 +62,7 @@ public partial class AppShell : Shell
         Routing.RegisterRoute(nameof(ViewModels.Shared.SupportViewModel), typeof(SupportPage));
         // This route is pushed by the version check at start-up when the installed version is
         // switched off.
-        Routing.RegisterRoute(nameof(ViewModels.UserProfile.AppUpdateViewModel), typeof(AppUpdatePage));
+        Routing.RegisterRoute(nameof(ViewModels.Shared.AppUpdateViewModel), typeof(AppUpdatePage));
         Routing.RegisterRoute(nameof(ViewModels.Connections.AddChartViewModel), typeof(AddChartPage));
         Routing.RegisterRoute(nameof(ViewModels.Connections.EditChartViewModel), typeof(EditChartPage));
         Routing.RegisterRoute(nameof(ViewModels.Connections.ChartViewModel), typeof(ChartPage));

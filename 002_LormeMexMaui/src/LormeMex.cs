@@ -13,15 +13,18 @@ namespace LormeMex.Maui
 
         public Action<Link> OnDeferredLink;
 
-        private const string _baseApiUrl = "https://shortener.example";
+        internal const string DefaultApiUrl = "https://shortener.example";
+
+        private string _baseApiUrl = DefaultApiUrl;
 
         private string _apiKey;
 
         private HttpClient _httpClient;
 
-        public void SetApiKey(string apiKey, Action<Link> onDeferredLinkFound = null)
+        public void SetApiKey(string apiKey, Action<Link> onDeferredLinkFound = null, string baseApiUrl = DefaultApiUrl)
         {
             _apiKey = apiKey;
+            _baseApiUrl = baseApiUrl;
             _httpClient = new HttpClient();
             _httpClient.DefaultRequestHeaders.Add("X-API-KEY", _apiKey);
 
@@ -163,7 +166,7 @@ namespace LormeMex.Maui
 
                 var fingerprint = await GetDeviceFingerprintAsync();
 
-                var response = await _httpClient.PostAsync($"https://shortener.example/Link/checkdeferred", JsonContent.Create(fingerprint));
+                var response = await _httpClient.PostAsync($"{_baseApiUrl}/Link/checkdeferred", JsonContent.Create(fingerprint));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == System.Net.HttpStatusCode.OK)
                 {

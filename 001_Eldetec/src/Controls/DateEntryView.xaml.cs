@@ -22,7 +22,7 @@ public partial class DateEntryView : ContentView
 
     private void TitlePropertyChanged() => TitleLabel.Text = Title;
 
-    [AutoBindable(OnChanged = nameof(EntryTextPropertyChanged))]
+    [AutoBindable(DefaultBindingMode = "TwoWay", OnChanged = nameof(EntryTextPropertyChanged))]
     private readonly string _entryText;
 
     private void EntryTextPropertyChanged()
@@ -127,7 +127,7 @@ public partial class DateEntryView : ContentView
         DatePickerEntry.Focus();
         // Writing EntryText sets off EntryTextPropertyChanged, which parses this text back and
         // sets the picker to the same date. With Date 2024-03-04 this stores "03/04/2024".
-        EntryText = DatePickerEntry.Date.ToString("MM/dd/yyyy");
+        EntryText = DatePickerEntry.Date?.ToString("MM/dd/yyyy");
     }
 
     #endregion
@@ -161,7 +161,7 @@ public partial class DateEntryView : ContentView
 
         // Same "MM/dd/yyyy" format as the picker's Format and the tap handler, so the stored text
         // always has one shape.
-        EntryText = e.NewDate.ToString("MM/dd/yyyy");
+        EntryText = e.NewDate?.ToString("MM/dd/yyyy");
     }
 
     private async Task DelayAndFocusEntryAsync(DatePicker picker)

@@ -35,15 +35,15 @@ public partial class DatePickerView : Grid
     [AutoBindable] private readonly string _helper;
     [AutoBindable] private readonly bool _hasTooltip;
     [AutoBindable] private readonly ICommand _tooltipCommand;
-    [AutoBindable(DefaultValue = "\"d\"", OnChanged = nameof(UpdateFormat))] private readonly string _format;
+    [AutoBindable(DefaultValue = "d", OnChanged = nameof(UpdateFormat))] private readonly string _format;
     [AutoBindable(DefaultValue = "Eldetec.Utilities.Constants.AppConstants.MinimumDate")] private readonly DateTime _minimumDate;
     [AutoBindable(DefaultValue = "Eldetec.Utilities.Constants.AppConstants.MaximumDate")] private readonly DateTime _maximumDate;
     [AutoBindable(DefaultBindingMode = "TwoWay", OnChanged = nameof(UpdateDate))] private readonly DateTime? _date;
     [AutoBindable(DefaultValue = "true")] private readonly bool _hasPrimary;
-    [AutoBindable(DefaultValue = "\"\\uE60D\"")] private readonly string _primaryGlyph;
+    [AutoBindable(DefaultValue = "\\uE60D")] private readonly string _primaryGlyph;
     [AutoBindable] private readonly string _primaryImage;
-    [AutoBindable(DefaultValue = "24")] private readonly double _primarySize;
-    [AutoBindable(DefaultValue = "\"FontAwesomeRegular\"")] private readonly string _primaryFontFamily;
+    [AutoBindable(DefaultValue = "24d")] private readonly double _primarySize;
+    [AutoBindable(DefaultValue = "FontAwesomeRegular")] private readonly string _primaryFontFamily;
     [AutoBindable(DefaultValue = "Eldetec.Utilities.Constants.AppConstants.Gray800", OnChanged = nameof(UpdateColors))] private readonly Microsoft.Maui.Graphics.Color _primaryColor;
 
     #endregion
@@ -58,7 +58,7 @@ public partial class DatePickerView : Grid
             // pushing it to Date; UpdateDate then runs again with the same value.
             case nameof(datePicker.Date):
                 HasError = false;
-                entry.Text = datePicker.Date.ToString(Format);
+                entry.Text = datePicker.Date?.ToString(Format);
                 Date = datePicker.Date;
                 break;
             case nameof(datePicker.IsFocused):
@@ -68,7 +68,7 @@ public partial class DatePickerView : Grid
                 if (IsFocused || Date.HasValue)
                     return;
                 HasError = false;
-                entry.Text = datePicker.Date.ToString(Format);
+                entry.Text = datePicker.Date?.ToString(Format);
                 Date = datePicker.Date;
                 break;
         }

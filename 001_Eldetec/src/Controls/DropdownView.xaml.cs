@@ -39,13 +39,13 @@ public partial class DropdownView
     /// <summary>
     /// Determines whether it is required to select a value or not
     /// </summary>
-    [AutoBindable(OnChanged = nameof(UpdateTitle))]
+    [AutoBindable(DefaultValue = "true", OnChanged = nameof(UpdateTitle))]
     readonly bool isRequired = true;
     
     /// <summary>
     /// If it is not enabled, the view will not be interactive
     /// </summary>
-    [AutoBindable(OnChanged = nameof(UpdateColors))]
+    [AutoBindable(DefaultValue = "true", OnChanged = nameof(UpdateColors))]
     readonly bool isEnabled = true;
     #endregion
 
@@ -53,7 +53,7 @@ public partial class DropdownView
     /// <summary>
     /// Determines whether there is error or not
     /// </summary>
-    [AutoBindable(BindingMode.TwoWay, OnChanged = nameof(UpdateColors))]
+    [AutoBindable(DefaultBindingMode = "TwoWay", OnChanged = nameof(UpdateColors))]
     readonly bool hasError;
     #endregion
 
@@ -61,7 +61,7 @@ public partial class DropdownView
     /// <summary>
     /// Determines whether the view is being interacted or focused
     /// </summary>
-    [AutoBindable(BindingMode.TwoWay, OnChanged = nameof(UpdateColors))]
+    [AutoBindable(DefaultBindingMode = "TwoWay", OnChanged = nameof(UpdateColors))]
     readonly bool isFocused;
     #endregion
     
@@ -75,7 +75,7 @@ public partial class DropdownView
     /// <summary>
     /// The Text transform of the title
     /// </summary>
-    [AutoBindable]
+    [AutoBindable(DefaultValue = "TextTransform.Uppercase")]
     readonly TextTransform titleTransform = TextTransform.Uppercase;
     #endregion
 
@@ -139,12 +139,12 @@ public partial class DropdownView
     /// <summary>
     /// Determines whether the primary image is visible or not
     /// </summary>
-    [AutoBindable]
+    [AutoBindable(DefaultValue = "true")]
     readonly bool hasPrimary = true;
     /// <summary>
     /// Glyph icon to change size, color, font family
     /// </summary>
-    [AutoBindable]
+    [AutoBindable(DefaultValue = "\\uE60D")]
     readonly string primaryGlyph = "\uE60D";
     /// <summary>
     /// Image icon
@@ -154,17 +154,17 @@ public partial class DropdownView
     /// <summary>
     /// Size of the icon
     /// </summary>
-    [AutoBindable]
+    [AutoBindable(DefaultValue = "24d")]
     readonly double primarySize = 24d;
     /// <summary>
     /// primary font family of the icon
     /// </summary>
-    [AutoBindable]
+    [AutoBindable(DefaultValue = "FontAwesomeRegular")]
     readonly string primaryFontFamily = "FontAwesomeRegular";
     /// <summary>
     /// Primary color of the icon
     /// </summary>
-    [AutoBindable(OnChanged = nameof(UpdateColors))]
+    [AutoBindable(DefaultValue = "Eldetec.Utilities.Constants.AppConstants.Gray800", OnChanged = nameof(UpdateColors))]
     readonly Color primaryColor = AppConstants.Gray800;
     #endregion
   

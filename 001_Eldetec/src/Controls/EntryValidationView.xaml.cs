@@ -9,7 +9,7 @@ public partial class EntryValidationView : ContentView
     [AutoBindable(OnChanged = nameof(TitlePropertyChanged))]
     private readonly string _title;
 
-    [AutoBindable(OnChanged = nameof(EntryTextPropertyChanged))]
+    [AutoBindable(DefaultBindingMode = "TwoWay", OnChanged = nameof(EntryTextPropertyChanged))]
     private readonly string _entryText;
 
     [AutoBindable(OnChanged = nameof(PlaceholderPropertyChanged))]

@@ -17,6 +17,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __IsReadOnlyChanged,
         propertyChanging: __IsReadOnlyChanging);
+
+    public new bool IsReadOnly
+    {
+        get => (bool)GetValue(IsReadOnlyProperty);
+        set => SetValue(IsReadOnlyProperty, value);
+    }
+
+    private static void __IsReadOnlyChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __IsReadOnlyChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : IsPassword
@@ -30,6 +39,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __IsPasswordChanged,
         propertyChanging: __IsPasswordChanging);
+
+    public new bool IsPassword
+    {
+        get => (bool)GetValue(IsPasswordProperty);
+        set => SetValue(IsPasswordProperty, value);
+    }
+
+    private static void __IsPasswordChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __IsPasswordChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : IsRequired
@@ -43,6 +61,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __IsRequiredChanged,
         propertyChanging: __IsRequiredChanging);
+
+    public new bool IsRequired
+    {
+        get => (bool)GetValue(IsRequiredProperty);
+        set => SetValue(IsRequiredProperty, value);
+    }
+
+    private static void __IsRequiredChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateTitle();
+    private static void __IsRequiredChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : IsEnabled
@@ -56,6 +83,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __IsEnabledChanged,
         propertyChanging: __IsEnabledChanging);
+
+    public new bool IsEnabled
+    {
+        get => (bool)GetValue(IsEnabledProperty);
+        set => SetValue(IsEnabledProperty, value);
+    }
+
+    private static void __IsEnabledChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateColors();
+    private static void __IsEnabledChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : HasError
@@ -69,6 +105,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.TwoWay,
         propertyChanged: __HasErrorChanged,
         propertyChanging: __HasErrorChanging);
+
+    public new bool HasError
+    {
+        get => (bool)GetValue(HasErrorProperty);
+        set => SetValue(HasErrorProperty, value);
+    }
+
+    private static void __HasErrorChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateColors();
+    private static void __HasErrorChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : IsFocused
@@ -82,6 +127,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.TwoWay,
         propertyChanged: __IsFocusedChanged,
         propertyChanging: __IsFocusedChanging);
+
+    public new bool IsFocused
+    {
+        get => (bool)GetValue(IsFocusedProperty);
+        set => SetValue(IsFocusedProperty, value);
+    }
+
+    private static void __IsFocusedChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateColors();
+    private static void __IsFocusedChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : Title
@@ -95,6 +149,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __TitleChanged,
         propertyChanging: __TitleChanging);
+
+    public new string? Title
+    {
+        get => (string?)GetValue(TitleProperty);
+        set => SetValue(TitleProperty, value);
+    }
+
+    private static void __TitleChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateTitle();
+    private static void __TitleChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : TitleTransform
@@ -108,6 +171,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __TitleTransformChanged,
         propertyChanging: __TitleTransformChanging);
+
+    public new global::Microsoft.Maui.TextTransform TitleTransform
+    {
+        get => (global::Microsoft.Maui.TextTransform)GetValue(TitleTransformProperty);
+        set => SetValue(TitleTransformProperty, value);
+    }
+
+    private static void __TitleTransformChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __TitleTransformChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : Text
@@ -121,6 +193,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.TwoWay,
         propertyChanged: __TextChanged,
         propertyChanging: __TextChanging);
+
+    public new string? Text
+    {
+        get => (string?)GetValue(TextProperty);
+        set => SetValue(TextProperty, value);
+    }
+
+    private static void __TextChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __TextChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : Placeholder
@@ -134,6 +215,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PlaceholderChanged,
         propertyChanging: __PlaceholderChanging);
+
+    public new string? Placeholder
+    {
+        get => (string?)GetValue(PlaceholderProperty);
+        set => SetValue(PlaceholderProperty, value);
+    }
+
+    private static void __PlaceholderChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PlaceholderChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : MaxLength
@@ -147,6 +237,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __MaxLengthChanged,
         propertyChanging: __MaxLengthChanging);
+
+    public new int MaxLength
+    {
+        get => (int)GetValue(MaxLengthProperty);
+        set => SetValue(MaxLengthProperty, value);
+    }
+
+    private static void __MaxLengthChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __MaxLengthChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : Keyboard
@@ -160,6 +259,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __KeyboardChanged,
         propertyChanging: __KeyboardChanging);
+
+    public new global::Microsoft.Maui.Keyboard? Keyboard
+    {
+        get => (global::Microsoft.Maui.Keyboard?)GetValue(KeyboardProperty);
+        set => SetValue(KeyboardProperty, value);
+    }
+
+    private static void __KeyboardChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateMasks();
+    private static void __KeyboardChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : ReturnCommand
@@ -173,6 +281,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __ReturnCommandChanged,
         propertyChanging: __ReturnCommandChanging);
+
+    public new global::System.Windows.Input.ICommand? ReturnCommand
+    {
+        get => (global::System.Windows.Input.ICommand?)GetValue(ReturnCommandProperty);
+        set => SetValue(ReturnCommandProperty, value);
+    }
+
+    private static void __ReturnCommandChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __ReturnCommandChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : ReturnCommandParameter
@@ -186,6 +303,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __ReturnCommandParameterChanged,
         propertyChanging: __ReturnCommandParameterChanging);
+
+    public new object? ReturnCommandParameter
+    {
+        get => (object?)GetValue(ReturnCommandParameterProperty);
+        set => SetValue(ReturnCommandParameterProperty, value);
+    }
+
+    private static void __ReturnCommandParameterChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __ReturnCommandParameterChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : ReturnType
@@ -199,6 +325,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __ReturnTypeChanged,
         propertyChanging: __ReturnTypeChanging);
+
+    public new global::Microsoft.Maui.ReturnType ReturnType
+    {
+        get => (global::Microsoft.Maui.ReturnType)GetValue(ReturnTypeProperty);
+        set => SetValue(ReturnTypeProperty, value);
+    }
+
+    private static void __ReturnTypeChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __ReturnTypeChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : Error
@@ -212,6 +347,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __ErrorChanged,
         propertyChanging: __ErrorChanging);
+
+    public new string? Error
+    {
+        get => (string?)GetValue(ErrorProperty);
+        set => SetValue(ErrorProperty, value);
+    }
+
+    private static void __ErrorChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __ErrorChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : Helper
@@ -225,6 +369,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __HelperChanged,
         propertyChanging: __HelperChanging);
+
+    public new string? Helper
+    {
+        get => (string?)GetValue(HelperProperty);
+        set => SetValue(HelperProperty, value);
+    }
+
+    private static void __HelperChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __HelperChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : CursorPosition
@@ -238,6 +391,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __CursorPositionChanged,
         propertyChanging: __CursorPositionChanging);
+
+    public new int CursorPosition
+    {
+        get => (int)GetValue(CursorPositionProperty);
+        set => SetValue(CursorPositionProperty, value);
+    }
+
+    private static void __CursorPositionChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __CursorPositionChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : SelectionLength
@@ -251,6 +413,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __SelectionLengthChanged,
         propertyChanging: __SelectionLengthChanging);
+
+    public new int SelectionLength
+    {
+        get => (int)GetValue(SelectionLengthProperty);
+        set => SetValue(SelectionLengthProperty, value);
+    }
+
+    private static void __SelectionLengthChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __SelectionLengthChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : HasPrimary
@@ -264,6 +435,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __HasPrimaryChanged,
         propertyChanging: __HasPrimaryChanging);
+
+    public new bool HasPrimary
+    {
+        get => (bool)GetValue(HasPrimaryProperty);
+        set => SetValue(HasPrimaryProperty, value);
+    }
+
+    private static void __HasPrimaryChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateHasPrimary();
+    private static void __HasPrimaryChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimaryEnabled
@@ -277,6 +457,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimaryEnabledChanged,
         propertyChanging: __PrimaryEnabledChanging);
+
+    public new bool PrimaryEnabled
+    {
+        get => (bool)GetValue(PrimaryEnabledProperty);
+        set => SetValue(PrimaryEnabledProperty, value);
+    }
+
+    private static void __PrimaryEnabledChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimaryEnabledChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimaryGlyph
@@ -290,6 +479,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimaryGlyphChanged,
         propertyChanging: __PrimaryGlyphChanging);
+
+    public new string? PrimaryGlyph
+    {
+        get => (string?)GetValue(PrimaryGlyphProperty);
+        set => SetValue(PrimaryGlyphProperty, value);
+    }
+
+    private static void __PrimaryGlyphChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimaryGlyphChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimaryTitle
@@ -303,6 +501,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimaryTitleChanged,
         propertyChanging: __PrimaryTitleChanging);
+
+    public new string? PrimaryTitle
+    {
+        get => (string?)GetValue(PrimaryTitleProperty);
+        set => SetValue(PrimaryTitleProperty, value);
+    }
+
+    private static void __PrimaryTitleChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimaryTitleChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimarySize
@@ -316,6 +523,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimarySizeChanged,
         propertyChanging: __PrimarySizeChanging);
+
+    public new double PrimarySize
+    {
+        get => (double)GetValue(PrimarySizeProperty);
+        set => SetValue(PrimarySizeProperty, value);
+    }
+
+    private static void __PrimarySizeChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimarySizeChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimaryColor
@@ -329,6 +545,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimaryColorChanged,
         propertyChanging: __PrimaryColorChanging);
+
+    public new global::Microsoft.Maui.Graphics.Color? PrimaryColor
+    {
+        get => (global::Microsoft.Maui.Graphics.Color?)GetValue(PrimaryColorProperty);
+        set => SetValue(PrimaryColorProperty, value);
+    }
+
+    private static void __PrimaryColorChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimaryColorChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimaryFontFamily
@@ -342,6 +567,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimaryFontFamilyChanged,
         propertyChanging: __PrimaryFontFamilyChanging);
+
+    public new string? PrimaryFontFamily
+    {
+        get => (string?)GetValue(PrimaryFontFamilyProperty);
+        set => SetValue(PrimaryFontFamilyProperty, value);
+    }
+
+    private static void __PrimaryFontFamilyChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimaryFontFamilyChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimaryTransform
@@ -355,6 +589,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimaryTransformChanged,
         propertyChanging: __PrimaryTransformChanging);
+
+    public new global::Microsoft.Maui.TextTransform PrimaryTransform
+    {
+        get => (global::Microsoft.Maui.TextTransform)GetValue(PrimaryTransformProperty);
+        set => SetValue(PrimaryTransformProperty, value);
+    }
+
+    private static void __PrimaryTransformChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimaryTransformChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : PrimaryCommand
@@ -368,6 +611,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __PrimaryCommandChanged,
         propertyChanging: __PrimaryCommandChanging);
+
+    public new global::System.Windows.Input.ICommand? PrimaryCommand
+    {
+        get => (global::System.Windows.Input.ICommand?)GetValue(PrimaryCommandProperty);
+        set => SetValue(PrimaryCommandProperty, value);
+    }
+
+    private static void __PrimaryCommandChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __PrimaryCommandChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : HasTooltip
@@ -381,6 +633,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __HasTooltipChanged,
         propertyChanging: __HasTooltipChanging);
+
+    public new bool HasTooltip
+    {
+        get => (bool)GetValue(HasTooltipProperty);
+        set => SetValue(HasTooltipProperty, value);
+    }
+
+    private static void __HasTooltipChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __HasTooltipChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : TooltipCommand
@@ -394,6 +655,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __TooltipCommandChanged,
         propertyChanging: __TooltipCommandChanging);
+
+    public new global::System.Windows.Input.ICommand? TooltipCommand
+    {
+        get => (global::System.Windows.Input.ICommand?)GetValue(TooltipCommandProperty);
+        set => SetValue(TooltipCommandProperty, value);
+    }
+
+    private static void __TooltipCommandChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __TooltipCommandChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : HasMask
@@ -407,6 +677,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __HasMaskChanged,
         propertyChanging: __HasMaskChanging);
+
+    public new bool HasMask
+    {
+        get => (bool)GetValue(HasMaskProperty);
+        set => SetValue(HasMaskProperty, value);
+    }
+
+    private static void __HasMaskChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateMasks();
+    private static void __HasMaskChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : Mask
@@ -420,6 +699,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __MaskChanged,
         propertyChanging: __MaskChanging);
+
+    public new string? Mask
+    {
+        get => (string?)GetValue(MaskProperty);
+        set => SetValue(MaskProperty, value);
+    }
+
+    private static void __MaskChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) => ((global::Eldetec.Controls.EntryView)bindable).UpdateMasks();
+    private static void __MaskChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
     #region BindableProperty : ForceCursorPositionEnd
@@ -433,6 +721,15 @@ public partial class EntryView
         defaultBindingMode: global::Microsoft.Maui.Controls.BindingMode.OneWay,
         propertyChanged: __ForceCursorPositionEndChanged,
         propertyChanging: __ForceCursorPositionEndChanging);
+
+    public new bool ForceCursorPositionEnd
+    {
+        get => (bool)GetValue(ForceCursorPositionEndProperty);
+        set => SetValue(ForceCursorPositionEndProperty, value);
+    }
+
+    private static void __ForceCursorPositionEndChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
+    private static void __ForceCursorPositionEndChanging(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue) { }
     #endregion
 
 }

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using CommunityToolkit.Maui.Behaviors;
-using Eldetec.Behaviors;
 using Eldetec.Utilities.Constants;
 using Eldetec.Resources.Strings;
 
@@ -99,11 +98,10 @@ namespace Eldetec.Controls
             if (HasMask && !string.IsNullOrEmpty(Mask)) 
             {
                 entry.Behaviors.Clear();
-				// Numeric and telephone keyboards get the numeric mask; any other keyboard,
-				// including none, gets the general one.
+				// Numeric and telephone keyboards get the same mask behavior as any other keyboard.
 				if (Keyboard == Keyboard.Numeric || Keyboard == Keyboard.Telephone) 
                 {
-					entry.Behaviors.Add(new NumericMaskedBehavior { Mask = Mask });
+					entry.Behaviors.Add(new MaskedBehavior { Mask = Mask });
 				}
 
 				else 

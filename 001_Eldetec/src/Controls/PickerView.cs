@@ -43,13 +43,13 @@ public partial class PickerView : StackLayout
     private readonly ICommand _tooltipCommand;
     [AutoBindable(DefaultValue = "true")]
     private readonly bool _hasPrimary;
-    [AutoBindable(DefaultValue = "\"\\uE60D\"")]
+    [AutoBindable(DefaultValue = "\\uE60D")]
     private readonly string _primaryGlyph;
     [AutoBindable]
     private readonly string _primaryImage;
     [AutoBindable(DefaultValue = "24d")]
     private readonly double _primarySize;
-    [AutoBindable(DefaultValue = "\"FontAwesomeRegular\"")]
+    [AutoBindable(DefaultValue = "FontAwesomeRegular")]
     private readonly string _primaryFontFamily;
     [AutoBindable(OnChanged = nameof(UpdateColors), DefaultValue = "Eldetec.Utilities.Constants.AppConstants.Gray800")]
     private readonly Color _primaryColor;

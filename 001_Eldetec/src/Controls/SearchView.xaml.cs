@@ -37,10 +37,10 @@ public partial class SearchView : Border
     [AutoBindable]
     ICommand _searchCommand;
 
-    [AutoBindable(DefaultValue = "AppConstants.Gray800")]
+    [AutoBindable(DefaultValue = "Eldetec.Utilities.Constants.AppConstants.Gray800")]
     Color _primaryColor;
 
-    [AutoBindable(DefaultValue = "\"LatoBold\"")]
+    [AutoBindable(DefaultValue = "LatoBold")]
     string _primaryFontFamily;
 
     [AutoBindable(DefaultValue = "TextTransform.Uppercase")]

@@ -1,4 +1,6 @@
+#if ANDROID
 using Android.Views;
+#endif
 using CommunityToolkit.Mvvm.ComponentModel.__Internals;
 using Eldetec.Services.Analytics;
 using Eldetec.ViewModels;
@@ -147,6 +149,7 @@ public partial class BaseContentPage : ContentPage
     /// </summary>
     protected void PlatformUpdateStatusBarHidden()
     {
+#if ANDROID
         if (StatusBarHidden)
         {
             // To hide the status bar, we need to set the Window's Flags.
@@ -155,5 +158,6 @@ public partial class BaseContentPage : ContentPage
         }
         // otherwise, to display the status bar, we need to clear the Window's Flags.
         Platform.CurrentActivity.Window?.ClearFlags(WindowManagerFlags.Fullscreen);
+#endif
     }
 }

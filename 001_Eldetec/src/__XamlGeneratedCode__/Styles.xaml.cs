@@ -7,6 +7,14 @@ namespace __XamlGeneratedCode__
 {
     public partial class __Type1B4D79D9C0DA15C8 : global::Microsoft.Maui.Controls.ResourceDictionary
     {
+        public __Type1B4D79D9C0DA15C8()
+        {
+            var colors = new ResourceDictionary();
+            global::Microsoft.Maui.Controls.Xaml.ResourceDictionaryHelpers.LoadFromSource(colors, new System.Uri("Resources/Styles/Colors.xaml", System.UriKind.Relative), "Resources/Styles/Colors.xaml", GetType().Assembly, null);
+            MergedDictionaries.Add(colors);
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Keyed styles apply only where referenced by key; the unkeyed Add(style) calls become
         /// implicit defaults for every control of that type. StaticResource lookups throw if a

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.ComponentModel;
-using Eldetec.Assets.Strings;
 using Eldetec.Resources.Strings;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;

@@ -17,5 +17,5 @@ public class NumberValidateResponse
     public string CleansedPhoneNumberNational { get; set; }
 
     [JsonIgnore]
-    public bool HasError => PhoneTypeCode is PhoneType.InvalidFormat or PhoneType.NotDetectedAsMobileNumber or PhoneType.UnknownAsBlocked;
+    public bool HasError => PhoneTypeCode is not (PhoneType.Mobile or PhoneType.Prepaid);
 }

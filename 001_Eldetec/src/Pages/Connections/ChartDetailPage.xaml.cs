@@ -3,6 +3,7 @@ using Eldetec.Services.Platform;
 using Eldetec.Utilities.Constants;
 using Eldetec.Utilities.Extensions;
 using Eldetec.ViewModels.Connections;
+using Maui.BindableProperty.Generator.Core;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Eldetec.Pages.Connections;
@@ -10,6 +11,7 @@ namespace Eldetec.Pages.Connections;
 [XamlFilePath("Pages/Connections/ChartDetailPage.xaml")]
 public partial class ChartDetailPage : BaseContentPage
 {
+    [AutoBindable(DefaultValue = "new GridLength(52d, GridUnitType.Absolute)")]
     private readonly GridLength _footerHeight;
     private readonly IPlatformService _platform;
 
@@ -20,7 +22,7 @@ public partial class ChartDetailPage : BaseContentPage
     public ChartDetailPage()
     {
         InitializeComponent();
-        SetBindingContext<ChartDetailViewModel>();
+        this.SetBindingContext<ChartDetailViewModel>();
         _platform = App.ServiceProvider.GetService<IPlatformService>()!;
     }
 

@@ -10,6 +10,12 @@ namespace Eldetec.Pages.Connections
 {
     public partial class ChartDetailPage : BaseContentPage
     {
+        private ChartDetailPage @this;
+        private BoxView foregroundView;
+        private Grid NavigationBar;
+        private CarouselView carouselView;
+        private Grid footerView;
+
         private void InitializeComponent()
         {
             var chartSelector = new ChartSelector();

@@ -2,6 +2,7 @@ using Eldetec.Models.Data;
 using Eldetec.Utilities.Extensions;
 using Eldetec.Utilities.Helpers;
 using Eldetec.ViewModels.Connections;
+using Maui.BindableProperty.Generator.Core;
 using SkiaSharp;
 using SkiaSharp.Views.Maui;
 using System.ComponentModel;
@@ -14,8 +15,7 @@ public partial class ChartPage : BaseContentPage
     protected override bool UseSafeAreaForiOS => false;
     protected override bool IsAnalyticsEnabled => false;
 
-    public GridLength CanvasHeight { get; set; }
-    private readonly GridLength _canvasHeight;
+    [AutoBindable(DefaultValue = "new GridLength(12)")] private readonly GridLength _canvasHeight;
     private WheelChartContent _wheelChartContent;
 
     public ChartViewModel ViewModel => BindingContext as ChartViewModel;

@@ -15,6 +15,9 @@ public partial class CompareChartPage : BaseContentPage
     public CompareChartPage()
     {
         InitializeComponent();
+        foreach (var row in new[] { sunRow, moonRow, risingRow })
+            row.Content = LoadDataTemplate();
+        BindableLayout.SetItemTemplate(itemsLayout, new DataTemplate(LoadDataTemplate));
         // Must follow InitializeComponent so bindings declared in XAML resolve against this view
         // model.
         this.SetBindingContext<CompareChartViewModel>();

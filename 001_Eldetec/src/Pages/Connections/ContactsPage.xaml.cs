@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Eldetec.Resources.Strings;
 using Eldetec.Utilities.Enums;
+using Eldetec.Utilities.Extensions;
 using Eldetec.ViewModels.Connections;
 using Eldetec.ViewModels.Connections.Cells;
 using Microsoft.Maui;
@@ -11,8 +12,19 @@ namespace Eldetec.Pages.Connections
 {
     public partial class ContactsPage
     {
+        public ContactsPage()
+        {
+            InitializeComponent();
+            this.SetBindingContext<ContactsViewModel>();
+            collectionView.ItemTemplate = new DataTemplate(() => new sm { parentValues = new object[] { this } }.LoadDataTemplate());
+        }
+
+        private void CollectionView_Scrolled(object sender, ItemsViewScrolledEventArgs e) => searchView.Unfocus();
+
         private sealed partial class sm
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds a single contact row. Every visual is created fresh on each call, so the
             /// result can be used as a list item template. Any resource key missing from

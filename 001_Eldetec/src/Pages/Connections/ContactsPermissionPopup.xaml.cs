@@ -10,7 +10,7 @@ public partial class ContactsPermissionPopup : BasePopupPage
         InitializeComponent();
         // Binding context is set after InitializeComponent so the XAML bindings resolve against
         // this view model.
-        SetBindingContext<ContactsPermissionViewModel>();
+        this.SetBindingContext<ContactsPermissionViewModel>();
     }
 
     /// <summary>

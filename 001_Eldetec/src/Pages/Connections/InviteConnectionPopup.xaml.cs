@@ -1,5 +1,4 @@
 using Eldetec.Utilities.Extensions;
-using Eldetec.ViewModels.Auth;
 using Eldetec.ViewModels.Connections;
 using RGPopup.Maui.Enums;
 using RGPopup.Maui.Pages;

@@ -4,6 +4,7 @@ using Eldetec.Utilities.Extensions;
 using Eldetec.Utilities.Helpers;
 using Eldetec.ViewModels.Dashboard;
 using SkiaSharp;
+using SkiaSharp.Views.Maui;
 
 namespace Eldetec.Pages.Dashboard;
 

@@ -6,7 +6,7 @@ using Eldetec.ViewModels.Dashboard.Cells;
 
 namespace Eldetec.Pages.Dashboard;
 
-public partial class WeatherTabView
+public partial class WeatherTabView : ContentView
 {
     #region Constructor
 

@@ -21,6 +21,8 @@ namespace Eldetec.Pages.Subscriptions
 	{
 		private sealed partial class qt
 		{
+			internal object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				var indicator = new Border

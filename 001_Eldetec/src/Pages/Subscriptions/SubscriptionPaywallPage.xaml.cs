@@ -8,11 +8,24 @@ namespace Eldetec.Pages.Subscriptions
     using Microsoft.Maui.Graphics;
     using Microsoft.Maui.Layouts;
     using Eldetec.Effects;
+    using Eldetec.Utilities.Extensions;
     using Eldetec.Pages.Subscriptions.Selectors;
     using Eldetec.ViewModels.Subscriptions;
 
     public partial class SubscriptionPaywallPage : BaseContentPage
     {
+        private SubscriptionPaywallPage @this;
+        private Image image;
+        private Grid container;
+        private IndicatorView indicatorView;
+        private CarouselView carouselView;
+
+        public SubscriptionPaywallPage()
+        {
+            InitializeComponent();
+            this.SetBindingContext<SubscriptionPaywallViewModel>();
+        }
+
         /// <summary>
         /// Builds the page in code: names are registered in the name scope before the fields are
         /// set, and static resources resolve page-first, so the page's Resources dictionary must be
@@ -149,7 +162,7 @@ namespace Eldetec.Pages.Subscriptions
                 SnapPointsType = SnapPointsType.MandatorySingle,
             };
             var featureTemplate = new DataTemplate();
-            featureTemplate.LoadTemplate = new ItemTemplateLoader { root = this }.LoadDataTemplate;
+            featureTemplate.LoadTemplate = () => new Cells.SubscriptionCell();
             featureCarousel.ItemTemplate = featureTemplate;
             pageContainer.Children.Add(featureCarousel);
 
@@ -160,7 +173,7 @@ namespace Eldetec.Pages.Subscriptions
             pageIndicatorView.IndicatorColor = (Color)FindStaticResource("Transparent");
             pageIndicatorView.SelectedIndicatorColor = (Color)FindStaticResource("Transparent");
             var indicatorTemplate = new DataTemplate();
-            indicatorTemplate.LoadTemplate = new IndicatorTemplateLoader { root = this }.LoadDataTemplate;
+            indicatorTemplate.LoadTemplate = new qt { parentValues = new object[] { this } }.LoadDataTemplate;
             pageIndicatorView.IndicatorTemplate = indicatorTemplate;
             pageContainer.Children.Add(pageIndicatorView);
 
@@ -185,7 +198,7 @@ namespace Eldetec.Pages.Subscriptions
             purchaseBorder.StrokeThickness = 1.0;
             purchaseBorder.Margin = new Thickness(16, 12, 16, 0);
             purchaseBorder.HeightRequest = 48;
-            purchaseBorder.Stroke = (Brush)FindStaticResource("Nero");
+            purchaseBorder.Stroke = (Color)FindStaticResource("Nero");
             purchaseBorder.StrokeShape = new RoundRectangle
             {
                 CornerRadius = new CornerRadius(24.0),

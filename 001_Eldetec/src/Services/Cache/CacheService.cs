@@ -1,7 +1,6 @@
 using System.Reactive.Linq;
 using FFImageLoading;
 using Eldetec.Models.Data;
-using Eldetec.Services.Cache.Base;
 using Eldetec.Utilities.Constants;
 using Akavache;
 using System.Reactive.Threading.Tasks;
@@ -86,8 +85,8 @@ public class CacheService : ICacheService
     public async Task InvalidateAll()
     {
         // Load from cache.
-        var onFirstUse = await GetObjectAsync<bool>(CacheKeys.OnFirst);
-        var notificationSettingState = await GetObjectAsync<bool>(CacheKeys.PreviousNotificationSettingsState);
+        var onFirstUse = await GetObjectAsync<bool>(CacheKeys.OnFirstUse);
+        var notificationSettingState = await GetObjectAsync<bool>(CacheKeys.PreviousNotificationSettingState);
         var myChartContent = await GetObjectAsync<List<MyChartContent>>(CacheKeys.MyChartContent);
         var hasSeenAspectHelper = await GetObjectAsync<bool>(CacheKeys.HasSeenAspectHelper);
         // The key depends on the current time, so if the clock crosses the key's boundary between
@@ -96,7 +95,7 @@ public class CacheService : ICacheService
         var giftIsPurchased = await GetObjectAsync<bool>(CacheKeys.GiftModalState(DateTime.Now));
         var giftLogs = await GetObjectAsync<List<GiftLog>>(CacheKeys.GiftLogs);
         var hasSeenPaywall = await GetObjectAsync<bool>(CacheKeys.HasSeenPaywall);
-        var pendungRequestId = await GetObjectAsync<string>(CacheKeys.PendindRequestId);
+        var pendungRequestId = await GetObjectAsync<string>(CacheKeys.PendingConnectionRequestId);
         
         // Clear all cache.
         await BlobCache.Secure.InvalidateAll().ToTask();
@@ -106,14 +105,14 @@ public class CacheService : ICacheService
         await _image.InvalidateCacheAsync(FFImageLoading.Cache.CacheType.All);
         
         // Update back.
-        await InsertObjectAsync(CacheKeys.OnFirst, onFirstUse);
-        await InsertObjectAsync(CacheKeys.PreviousNotificationSettingsState, notificationSettingState);
+        await InsertObjectAsync(CacheKeys.OnFirstUse, onFirstUse);
+        await InsertObjectAsync(CacheKeys.PreviousNotificationSettingState, notificationSettingState);
         await InsertObjectAsync(CacheKeys.MyChartContent, myChartContent);
         await InsertObjectAsync(CacheKeys.HasSeenAspectHelper, hasSeenAspectHelper);
         await InsertObjectAsync(CacheKeys.GiftModalState(DateTime.Now), giftIsPurchased);
         await InsertObjectAsync(CacheKeys.GiftLogs, giftLogs);
         await InsertObjectAsync(CacheKeys.HasSeenPaywall, hasSeenPaywall);
-        await InsertObjectAsync(CacheKeys.PendindRequestId, pendungRequestId);
+        await InsertObjectAsync(CacheKeys.PendingConnectionRequestId, pendungRequestId);
     }
 
     public Task Flush()

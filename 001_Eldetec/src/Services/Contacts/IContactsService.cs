@@ -1,4 +1,5 @@
 using Eldetec.Models.Data;
+using Contact = Eldetec.Models.Data.Contact;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

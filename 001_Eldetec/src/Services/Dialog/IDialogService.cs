@@ -1,5 +1,5 @@
 using Eldetec.Utilities.Enums;
-using System.Drawing;
+using Color = System.Drawing.Color;
 using System.Threading.Tasks;
 
 namespace Eldetec.Services.Dialog

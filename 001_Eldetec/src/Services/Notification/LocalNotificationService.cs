@@ -10,6 +10,7 @@ using Eldetec.ViewModels.Dashboard;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Plugin.LocalNotification;
+using AndroidOption = Plugin.LocalNotification.AndroidOption;
 
 namespace Eldetec.Services.Notification;
 
@@ -88,7 +89,7 @@ public class LocalNotificationService(
         {
             // The payload is stored before the Shell check, so a tap that arrives before the UI
             // exists can still be read once the dashboard starts.
-            App.DeepLinkJson = additionalData;
+            Eldetec.App.DeepLinkJson = additionalData;
         }
 
         if (Shell.Current is null)
@@ -292,7 +293,7 @@ public class LocalNotificationService(
     {
         var notifications = await _weather.GetCurrentMoonPhaseNotifications();
         // Only new and full moons are scheduled. All other phases are filtered out.
-        var newMoonOrFullMoonNotifications = notifications.Where(x => x.MoonPhase is Utilities.Enums.MoonPhase.NewMoon or Utilities.Enums.MoonPhase.Full);
+        var newMoonOrFullMoonNotifications = notifications.Where(x => x.MoonPhase is Utilities.Enums.MoonPhase.New or Utilities.Enums.MoonPhase.Full);
         foreach (var moonPhaseNotification in newMoonOrFullMoonNotifications)
         {
             var startTime = moonPhaseNotification.StartDate.ToLocalTime();

@@ -130,7 +130,7 @@ public class ProfileService(
             HttpMethod.Get, 
             new Uri(url.ToString()), 
             null,
-            hasAuthorization: false);
+            addAuthHeader: false);
 
         return response?.Data;
     }

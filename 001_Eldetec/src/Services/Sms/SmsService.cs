@@ -98,7 +98,7 @@ namespace Eldetec.Services.Sms
 
                 var response =
                     await _api.PrepareAndSendRequest<BaseResponse>(HttpMethod.Post, uri: new Uri(builder.ToString()),
-                        payload: request);
+                        requestBody: request);
                 return response?.Data;
             }
             catch (Exception ex)

@@ -85,7 +85,7 @@ namespace Eldetec.Services.Subscription
                 // The store is set from the running platform, and any non-iOS platform is reported
                 // as Google Play. This overwrites any AppStore value the caller set on the
                 // request.
-                request.AppStore = _deviceInfo.Platform == DevicePlatform.iOS ? AppStore.AppStore : AppStore.GooglePlay;
+                request.AppStore = _deviceInfo.Platform == DevicePlatform.iOS ? AppStore.AppleAppStore : AppStore.GooglePlayStore;
 
                 var response =
                     await _api.PrepareAndSendRequest<EldetecUserModel>(HttpMethod.Put, new Uri(builder.ToString()),

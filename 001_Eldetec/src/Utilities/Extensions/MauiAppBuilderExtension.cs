@@ -11,7 +11,6 @@ using Eldetec.Services.Transit;
 using Microsoft.Extensions.Configuration;
 using Eldetec.Services.Alert;
 using Eldetec.Services.Notification;
-using Eldetec.Services.Page;
 using Eldetec.Services.Weather;
 using Eldetec.Services.Api;
 using Eldetec.Services.Cache;

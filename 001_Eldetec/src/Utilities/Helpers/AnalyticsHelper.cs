@@ -1,3 +1,10 @@
+using Eldetec.Pages.Authentication;
+using Eldetec.Pages.Popup;
+using Eldetec.Pages.Shared;
+using Eldetec.Pages.Splash;
+using Eldetec.Pages.Transits;
+using Eldetec.Pages.UserProfile;
+
 namespace Eldetec.Utilities.Helpers;
 
 public class AnalyticsHelper

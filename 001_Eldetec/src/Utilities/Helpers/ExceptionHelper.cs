@@ -8,7 +8,7 @@ public static class ExceptionHelper
     /// Returns the exception's Message text unchanged, with no mapping or rewording. A null
     /// exception throws NullReferenceException.
     /// </summary>
-    public static string GetReadableErrorMessage(Exception exception)
+    public static string GetReadableErrorMessage(this Exception exception)
     {
         return exception.Message;
     }

@@ -1,4 +1,4 @@
-using Eldetec.ViewModels.Challenges; using Eldetec.Services.Cache; using Eldetec.Services.Dialog; using Eldetec.Services.Loading; using Eldetec.Services.Logging; using Eldetec.Services.Platform; using Eldetec.Services.Navigation; using Eldetec.Services.Notification; using Eldetec.Services.Alert; using Eldetec.Services.Profile; using Eldetec.Services.Authentication; using Eldetec.Utilities.Validators; using Eldetec.Resources.Strings; using Eldetec.Utilities.Enums; using CommunityToolkit.Mvvm.Input; using Microsoft.Maui.ApplicationModel;
+using Eldetec.Services.Cache; using Eldetec.Services.Dialog; using Eldetec.Services.Loading; using Eldetec.Services.Logging; using Eldetec.Services.Platform; using Eldetec.Services.Navigation; using Eldetec.Services.Notification; using Eldetec.Services.Alert; using Eldetec.Services.Profile; using Eldetec.Services.Authentication; using Eldetec.Utilities.Validators; using Eldetec.Resources.Strings; using Eldetec.Utilities.Enums; using CommunityToolkit.Mvvm.Input; using Microsoft.Maui.ApplicationModel;
 
 namespace Eldetec.ViewModels.Authentication;
 
@@ -147,7 +147,7 @@ public partial class LoginWithEmailViewModel : AuthenticationViewModelBase
         Email = Password = EmailErrorText = PasswordErrorText = string.Empty;
         IsEmailError = IsPasswordError = false;
 
-        await LogUserOutAsync(logoutOnlyFromApi: false);
+        await LogUserOutAsync(changeToLoginPresentation: false);
     }
 
     #endregion

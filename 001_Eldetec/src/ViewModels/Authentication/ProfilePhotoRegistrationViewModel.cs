@@ -1,3 +1,23 @@
+using CommunityToolkit.Mvvm.Input;
+using Eldetec.Models.Data;
+using Eldetec.Resources.Strings;
+using Eldetec.Services.Alert;
+using Eldetec.Services.Analytics;
+using Eldetec.Services.Authentication;
+using Eldetec.Services.Cache;
+using Eldetec.Services.Dialog;
+using Eldetec.Services.Loading;
+using Eldetec.Services.Logging;
+using Eldetec.Services.Media;
+using Eldetec.Services.Navigation;
+using Eldetec.Services.Notification;
+using Eldetec.Services.Platform;
+using Eldetec.Services.Profile;
+using Eldetec.Services.Storage;
+using Eldetec.Utilities.Enums;
+using Eldetec.Utilities.Extensions;
+using Eldetec.Utilities.Helpers;
+
 namespace Eldetec.ViewModels.Authentication;
 
 public partial class ProfilePhotoRegistrationViewModel : AuthenticationViewModelBase

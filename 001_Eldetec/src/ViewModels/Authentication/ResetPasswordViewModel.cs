@@ -1,3 +1,20 @@
+using CommunityToolkit.Mvvm.Input;
+using Eldetec.Models.Request;
+using Eldetec.Pages.Popup;
+using Eldetec.Services.Alert;
+using Eldetec.Services.Authentication;
+using Eldetec.Services.Cache;
+using Eldetec.Services.Dialog;
+using Eldetec.Services.Loading;
+using Eldetec.Services.Logging;
+using Eldetec.Services.Navigation;
+using Eldetec.Services.Notification;
+using Eldetec.Services.Platform;
+using Eldetec.Services.Profile;
+using Eldetec.ViewModels.Popup;
+using RGPopup.Maui.Services;
+using Strings = Eldetec.Resources.Strings;
+
 namespace Eldetec.ViewModels.Authentication;
 
 [QueryProperty(nameof(Email), "email")]

@@ -20,10 +20,11 @@ using Eldetec.Services.Platform;
 using Eldetec.Services.Navigation;
 using Eldetec.Services.Notification;
 using Eldetec.Services.Cache;
-using Eldetec.Controls.Popup;
 using Eldetec.Utilities.Constants;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
+using Eldetec.ViewModels.Dashboard;
+using Eldetec.ViewModels.Subscriptions;
 
 namespace Eldetec.ViewModels.Connections;
 
@@ -41,13 +42,13 @@ public partial class AddChartViewModel : BaseViewModel, IRecipient<GooglePlaceAu
     private string screen;
 
     public const string ConnectionKey = "ConnectionParam";
-    private ConnectionRequest _connection;
+    protected ConnectionRequest _connection;
     
     /// <summary>
     /// Set only after a successful save; BackAsync uses it to pop one extra level past the pages
     /// that led here.
     /// </summary>
-    private bool _isAdded;
+    protected bool _isAdded;
 
     private readonly IBrowser _browser;
     private readonly IDeviceInfo _deviceInfo;

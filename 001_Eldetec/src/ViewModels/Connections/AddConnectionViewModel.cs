@@ -15,6 +15,7 @@ using Eldetec.Services.Notification;
 using Eldetec.Services.Platform;
 using Eldetec.Services.Subscription;
 using Eldetec.Utilities.Constants;
+using Eldetec.ViewModels.Subscriptions;
 using static Eldetec.Utilities.Extensions.ColorExtensions;
 
 namespace Eldetec.ViewModels.Connections;

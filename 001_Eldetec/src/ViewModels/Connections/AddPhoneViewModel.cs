@@ -17,6 +17,7 @@ using Eldetec.Services.Sms;
 using Eldetec.Utilities.Constants;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
+using Eldetec.ViewModels.UserProfile;
 using Microsoft.Maui.Devices;
 using PhoneNumbers;
 using RGPopup.Maui.Services;

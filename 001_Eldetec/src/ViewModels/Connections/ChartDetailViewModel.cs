@@ -15,8 +15,8 @@ using Eldetec.Services.Subscription;
 using Eldetec.Utilities.Constants;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
-using Eldetec.Utilities.Messages;
 using Eldetec.ViewModels.Connections.Cells;
+using Eldetec.ViewModels.MyChart;
 using Newtonsoft.Json;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -590,7 +590,7 @@ namespace Eldetec.ViewModels.Connections
         {
             // Sets the deep link to the MyChart tab before popping two levels. The tab switch
             // depends on this value being present when the pop completes.
-            App.DeepLinkJson = new Dictionary<string, string> { { "Tab", nameof(Tab.MyChart) } };
+            App.DeepLinkJson = new Dictionary<string, string> { { "Tab", AppConstants.MyChart } };
             await _navigation.GoToAsync("../..", false);
             // Uses the display text in Planet and PrimaryZodiac as query values, so Rising and the
             // Unknown fallback are passed as they appear on screen.

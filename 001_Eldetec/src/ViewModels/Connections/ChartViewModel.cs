@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Eldetec.Models.Data;
 using Eldetec.Models.Request;
 using Eldetec.Models.Response;
-using Eldetec.Resources;
+using Strings = Eldetec.Resources.Strings;
 using Eldetec.Services.Cache;
 using Eldetec.Services.Connection;
 using Eldetec.Services.Dialog;
@@ -301,7 +301,7 @@ public partial class ChartViewModel(
         await GetFromApiAsync(async () =>
         {
             if (!connectionExists)
-                await _cache.GetAndFetchLatest(CacheKeys.GetConnectionAsync(Id), async () => await _connections.GetConnectionAsync(Id), offset: DateTimeOffset.Now.AddHours(1));
+                await _cache.GetAndFetchLatest(CacheKeys.GetConnectionAsync(Id), async () => await _connections.GetConnectionAsync(Id), absoluteExpiration: DateTimeOffset.Now.AddHours(1));
 
             // The connection is always read back from the cache, even right after a fetch, so
             // cached and fresh data follow the same path. If it is null, nothing below runs and
@@ -385,7 +385,7 @@ public partial class ChartViewModel(
                 ];
 
                 if (!wheelChartExists)
-                    await _cache.GetAndFetchLatest(CacheKeys.GetConnectionWheelChartContentAsync(Id), async () => await _connections.GetConnectionWheelChartContentAsync(Id), offset: DateTimeOffset.Now.AddHours(1));
+                    await _cache.GetAndFetchLatest(CacheKeys.GetConnectionWheelChartContentAsync(Id), async () => await _connections.GetConnectionWheelChartContentAsync(Id), absoluteExpiration: DateTimeOffset.Now.AddHours(1));
 
                 var wheelChartContent = await _cache.GetObjectAsync<WheelChartContent?>(CacheKeys.GetConnectionWheelChartContentAsync(Id));
                 // The handler receives the cached value with the null warning silenced, so it may
@@ -400,7 +400,7 @@ public partial class ChartViewModel(
                 // The chart content is only warmed into the cache here and is never bound on this
                 // screen.
                 if (!connectionContentExists)
-                    await _cache.GetAndFetchLatest(CacheKeys.GetConnectionChartContentAsync(Id), async () => await _connections.GetConnectionChartContentAsync(Id), offset: DateTimeOffset.Now.AddHours(1));
+                    await _cache.GetAndFetchLatest(CacheKeys.GetConnectionChartContentAsync(Id), async () => await _connections.GetConnectionChartContentAsync(Id), absoluteExpiration: DateTimeOffset.Now.AddHours(1));
             }
         }, showLoadingSpinner);
     }

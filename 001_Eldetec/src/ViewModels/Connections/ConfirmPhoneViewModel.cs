@@ -17,7 +17,6 @@ using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Exceptions;
 using Eldetec.Utilities.Extensions;
 using Eldetec.Utilities.Helpers;
-using Eldetec.Utilities.Messages;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
 using RGPopup.Maui.Services;

@@ -14,6 +14,7 @@ using Eldetec.Services.Subscription;
 using Eldetec.Utilities.Constants;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
+using Eldetec.ViewModels.Subscriptions;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
 using RGPopup.Maui.Services;

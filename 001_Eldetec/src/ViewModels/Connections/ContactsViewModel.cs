@@ -11,6 +11,9 @@ using Plugin.InAppBilling;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Controls;
 using Eldetec.Models.Data;
+using Contact = Eldetec.Models.Data.Contact;
+using ContactEmail = Eldetec.Models.Data.ContactEmail;
+using ContactPhone = Eldetec.Models.Data.ContactPhone;
 using Eldetec.Models.Request;
 using Eldetec.Models.Response;
 using Eldetec.Resources.Strings;
@@ -373,7 +376,7 @@ public partial class ContactsViewModel(
 							return;
 						}
 
-						await _navigation.GoToAsync($"{nameof(ConfirmationGiftViewModel)}?{nameof(Name)}={cell.DisplayName}");
+						await _navigation.GoToAsync($"{nameof(ConfirmationGiftViewModel)}?{nameof(ConfirmationGiftViewModel.Name)}={cell.DisplayName}");
 					}
 				}
 			}

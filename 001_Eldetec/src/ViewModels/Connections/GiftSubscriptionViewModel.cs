@@ -1,6 +1,5 @@
 using System.CodeDom.Compiler;
 using CommunityToolkit.Mvvm.Input;
-using Eldetec.Models.Contacts;
 using Eldetec.Resources.Strings;
 using Eldetec.Services.Cache;
 using Eldetec.Services.Dialog;
@@ -10,6 +9,7 @@ using Eldetec.Services.Platform;
 using Eldetec.Services.Navigation;
 using Eldetec.Services.Notification;
 using Eldetec.Utilities.Constants;
+using Eldetec.ViewModels.Dashboard;
 using Plugin.InAppBilling;
 using Microsoft.Maui.ApplicationModel;
 using System.Diagnostics.CodeAnalysis;

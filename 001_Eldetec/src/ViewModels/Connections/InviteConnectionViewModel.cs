@@ -5,7 +5,6 @@ using Eldetec.Services.Cache;
 using Eldetec.Services.Connection;
 using Eldetec.Services.Dialog;
 using Eldetec.Services.Loading;
-using Eldetec.Services.Localization;
 using Eldetec.Services.Logging;
 using Eldetec.Services.Navigation;
 using Eldetec.Services.Notification;
@@ -159,7 +158,7 @@ public partial class InviteConnectionViewModel: BaseViewModel
                     {
                         // Sets a cache flag keyed by the resource name, which the dashboard reads
                         // as a request to reload.
-                        await _cache.InsertObjectAsync(nameof(Strings.ReloadDashboard), true);
+                        await _cache.InsertObjectAsync("ReloadDashboard", true);
                     }
                     else
                     {

@@ -16,6 +16,8 @@ using Eldetec.Utilities.Constants;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
 using Eldetec.ViewModels.Dashboard.Cells;
+using Eldetec.ViewModels.Connections;
+using Eldetec.ViewModels.Subscriptions;
 using Newtonsoft.Json;
 using System.Web;
 
@@ -25,7 +27,7 @@ namespace Eldetec.ViewModels.Dashboard;
 /// Lists connection requests and charts, refreshes their cached data and applies the free (2) and
 /// premium (10) custom chart limits.
 /// </summary>
-public class ConnectionsTabViewModel : BaseViewModel
+public partial class ConnectionsTabViewModel : BaseViewModel
 {
     private ConnectionListResponse _connectionsList;
     private readonly IConnectionsService _connections;
@@ -295,7 +297,7 @@ public class ConnectionsTabViewModel : BaseViewModel
             }
 
             Initialized = true;
-        }, showLoadingSpinner, display: true);
+        }, showLoadingSpinner, showToastOnError: true);
     }
 
     private async Task ConfirmOrRejectConnectionAsync(string id, bool requestAccepted)
@@ -308,6 +310,6 @@ public class ConnectionsTabViewModel : BaseViewModel
             await LoadConnections(false);
 
             return;
-        }, true, display: true);
+        }, true, showToastOnError: true);
     }
 }

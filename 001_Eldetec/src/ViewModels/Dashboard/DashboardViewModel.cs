@@ -18,7 +18,6 @@ using Eldetec.Services.Platform;
 using Eldetec.Services.Profile;
 using Eldetec.Services.Subscription;
 using Eldetec.Utilities.Constants;
-using Eldetec.Utilities.CustomExceptions;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Helpers;
 using Microsoft.Maui.Devices;

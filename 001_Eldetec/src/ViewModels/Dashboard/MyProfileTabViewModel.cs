@@ -1,9 +1,7 @@
 using System.Reactive.Linq;
 using CommunityToolkit.Mvvm.ComponentModel;
 using RGPopup.Maui.Services;
-using Eldetec.Models.Error;
 using Eldetec.Pages.Popup;
-using Eldetec.Pages.Settings;
 using Eldetec.Services.Cache;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
@@ -21,6 +19,8 @@ using Eldetec.Services.Subscription;
 using Eldetec.Services.Transit;
 using Eldetec.Models.Data;
 using Eldetec.Models.Response;
+using Eldetec.ViewModels.MyChart;
+using Eldetec.ViewModels.UserProfile;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -174,7 +174,7 @@ public partial class MyProfileTabViewModel(
 
             // The profile is cached before the cells are built, so a failure while building them
             // leaves the fresh profile in the cache.
-            await _cache.InsertObjectAsync(key: "UserProfile", data: profile);
+            await _cache.InsertObjectAsync(key: "UserProfile", value: profile);
 
             // An empty or missing birth time marks the chart as without birth time; the cells
             // below read this value, so it has to be set before they are built.

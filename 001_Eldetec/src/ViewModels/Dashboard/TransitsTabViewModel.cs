@@ -17,6 +17,8 @@ using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
 using Eldetec.Utilities.Helpers;
 using Eldetec.ViewModels.Dashboard.Cells;
+using Eldetec.ViewModels.Subscriptions;
+using Eldetec.ViewModels.Transits;
 using RGPopup.Maui.Services;
 
 namespace Eldetec.ViewModels.Dashboard;
@@ -31,14 +33,14 @@ public partial class TransitsTabViewModel : BaseViewModel
     private DateTime _date;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(
+    [NotifyCanExecuteChangedFor(
         nameof(PlanetExpandedCommand),
         nameof(TransitQualityCommand),
         nameof(TransitDetailCommand))]
     private bool _isPremium;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(
+    [NotifyCanExecuteChangedFor(
         nameof(SelectedDateCommand))]
     private bool _initialized;
 
@@ -52,17 +54,17 @@ public partial class TransitsTabViewModel : BaseViewModel
     private bool _isInSneakPeekMode;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(
+    [NotifyCanExecuteChangedFor(
         nameof(PlanetExpandedCommand),
         nameof(SelectedIndexChangedCommand))]
     private int _selectedIndex;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(PlanetExpandedCommand))]
+    [NotifyCanExecuteChangedFor(nameof(PlanetExpandedCommand))]
     private List<PlanetTransitCellViewModel> _shortPlanetTransits;
 
     [ObservableProperty]
-    [NotifyPropertyChangedFor(nameof(PlanetExpandedCommand))]
+    [NotifyCanExecuteChangedFor(nameof(PlanetExpandedCommand))]
     private List<PlanetTransitCellViewModel> _longPlanetTransits;
 
     public TransitsTabViewModel(

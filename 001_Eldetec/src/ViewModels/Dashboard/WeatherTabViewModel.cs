@@ -21,6 +21,8 @@ using Eldetec.Services.Weather;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Helpers;
 using Eldetec.ViewModels.Dashboard.Cells;
+using Eldetec.ViewModels.Subscriptions;
+using Eldetec.ViewModels.Transits;
 using Newtonsoft.Json;
 using RGPopup.Maui.Services;
 

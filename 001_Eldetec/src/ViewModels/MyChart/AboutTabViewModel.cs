@@ -285,7 +285,7 @@ public partial class AboutTabViewModel : BaseViewModel
                 }
             }
         }
-    }, showErrorUI: false);
+    }, showToastOnError: false);
     
     [RelayCommand]
     Task UpgradePremiumAsync() => _navigation.GoToAsync("SubscriptionPaywallViewModel", animate: true);

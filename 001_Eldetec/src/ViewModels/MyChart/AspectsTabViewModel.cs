@@ -410,7 +410,7 @@ namespace Eldetec.ViewModels.MyChart
                     ? Resources.Strings.Strings.Keep_the_Gifts__Throw_Away_the_Rest
                     : Squares.Any() ? string.Empty : Resources.Strings.Strings.Growing_Pains
                 : string.Empty;
-        }, isBusy: false);
+        }, showLoadingSpinner: false);
 
         #endregion
 

@@ -235,7 +235,7 @@ public partial class BirthTimePopupViewModel : BaseViewModel
             // is gone.
             await PopupNavigation.Instance.PopAsync(true);
 
-            _messenger.Send(NotificationConstants.OnBirthTimeUpdatedMessage);
+            _messenger.Send(AppConstants.OnBirthTimeUpdatedMessage);
 
             // Ensure dashboard is reloaded once a user data change to new signs.
 	        await _cache.InsertObjectAsync(CacheKeys.ReloadDashboard, true);

@@ -8,7 +8,6 @@ using Eldetec.Services.Cache;
 using Eldetec.Services.Dialog;
 using Eldetec.Services.Google;
 using Eldetec.Services.Loading;
-using Eldetec.Services.Localization;
 using Eldetec.Services.Logging;
 using Eldetec.Services.Navigation;
 using Eldetec.Services.Notification;

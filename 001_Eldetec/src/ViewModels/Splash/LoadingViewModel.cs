@@ -82,7 +82,7 @@ public class LoadingViewModel : BaseViewModel
                     await _cache.InsertObjectAsync("PersonalWeatherNotifications", profile.NotificationPreferences.PersonalNotification);
                     await _cache.InsertObjectAsync("LongTermTransitsEventsNotifications", profile.NotificationPreferences.LongTermTransitNotification);
                 }
-            }, showErrorMessage: false);
+            }, showToastOnError: false);
 
             // The email serves as the analytics user id and the OneSignal external id, with its
             // SHA-256 hash passed as the second login argument.
@@ -102,7 +102,7 @@ public class LoadingViewModel : BaseViewModel
             {
                 // A stored astrology level above Null lets the user resume at birth info entry;
                 // otherwise registration starts from the profile photo step.
-                if (introStep is not null and { SelectedAstrologyLevel: > AstrologyLevel.Null })
+                if (introStep is not null and { SelectedAstrologyLevel: > AstrologyLevel.None })
                 {
                     await this.GoToBirthInfoEntry(introStep.SelectedAstrologyLevel);
                 }

@@ -17,6 +17,9 @@ using Plugin.InAppBilling;
 using Eldetec.Models.Data;
 using Eldetec.Utilities.Enums;
 
+// Only this class relies on weaving; the other view models notify by themselves.
+[assembly: FilterType("Eldetec.ViewModels.Subscriptions.EarlyBirdPaywallViewModel")]
+
 namespace Eldetec.ViewModels.Subscriptions;
 
 public partial class EarlyBirdPaywallViewModel : BaseViewModel

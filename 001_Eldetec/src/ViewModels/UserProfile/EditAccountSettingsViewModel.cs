@@ -19,6 +19,7 @@ using Eldetec.Services.Profile;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;
 using Eldetec.Utilities.Validators;
+using Eldetec.ViewModels.Connections;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -322,7 +323,7 @@ public partial class EditAccountSettingsViewModel : BaseViewModel, IRecipient<Go
                 await BackAsync();
 
                 userProfile = null;
-            }, true, displayErrorDialog: true);
+            }, true, showToastOnError: true);
         }
     }
 

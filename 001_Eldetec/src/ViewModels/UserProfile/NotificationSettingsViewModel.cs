@@ -194,7 +194,7 @@ public partial class NotificationSettingsViewModel : BaseViewModel
                 // updated preferences.
                 _userProfile = updateProfileResult;
                 await _cache.InsertObjectAsync("UserProfile", _userProfile);
-            }, setLoading: false);
+            }, showLoadingSpinner: false);
             // Logged even when the update failed, since it runs after GetFromApiAsync, reporting
             // the local values.
             _analytics.LogEvent("notification_settings_changed", new Dictionary<string, string>

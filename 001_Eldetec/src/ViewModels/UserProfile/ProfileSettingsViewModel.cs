@@ -21,6 +21,8 @@ using Microsoft.Maui.Storage;
 using Plugin.InAppBilling;
 using RGPopup.Maui.Services;
 using Eldetec.Pages.Popup;
+using Eldetec.ViewModels.Connections;
+using Eldetec.ViewModels.Shared;
 using Microsoft.Maui.Devices;
 
 namespace Eldetec.ViewModels.UserProfile;

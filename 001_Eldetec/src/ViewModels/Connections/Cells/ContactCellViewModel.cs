@@ -1,4 +1,5 @@
 using Eldetec.Models.Data;
+using Contact = Eldetec.Models.Data.Contact;
 using Eldetec.Models.Response;
 using Eldetec.Utilities.Enums;
 using Eldetec.Utilities.Extensions;

@@ -1,5 +1,0 @@
-namespace Eldetec.Controls;
-
-public partial class EntryView : StackLayout
-{
-}

@@ -1,0 +1,77 @@
+using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
+using Eldetec.Resources.Strings;
+using Eldetec.Services.Cache;
+using Eldetec.Services.Connection;
+using Eldetec.Services.Dialog;
+using Eldetec.Services.Loading;
+using Eldetec.Services.Logging;
+using Eldetec.Services.Navigation;
+using Eldetec.Services.Notification;
+using Eldetec.Services.Platform;
+using Eldetec.Utilities.Enums;
+
+namespace Eldetec.ViewModels.Connections;
+
+public partial class EditChartViewModel : AddChartViewModel
+{
+    #region Read only Fields
+
+    private readonly IConnectionsService _connections;
+
+    #endregion
+
+    #region Properties
+
+    private bool isEditable;
+    public bool IsEditable
+    {
+        get => isEditable;
+        set
+        {
+            if (isEditable == value) return;
+            isEditable = value;
+            OnPropertyChanged(nameof(IsEditable));
+        }
+    }
+
+    #endregion
+
+    #region Constructor
+
+    public EditChartViewModel(ICacheService cache, IDialogService dialog, ILoadingService loading, ILoggingService logging, IPlatformService platform, INavigationService navigation, ILocalNotificationService localNotification, IBrowser browser, IDeviceInfo deviceInfo, IConnectionsService connections, WeakReferenceMessenger messenger) : base(cache, dialog, loading, logging, platform, navigation, localNotification, browser, deviceInfo, connections, messenger)
+    {
+        _connections = connections;
+    }
+
+    #endregion
+
+    #region Override Methods
+
+    public override Task InitAsync()
+    {
+        // A connected user's birth data is their own; only charts entered here can be changed.
+        IsEditable = _connection?.StatusType != ConnectionStatus.Connected;
+        return base.InitAsync();
+    }
+
+    #endregion
+
+    #region Commands
+
+    [RelayCommand]
+    private async Task DeleteAsync()
+    {
+        if (await _dialog.ShowActionSheetAsync(Name, Strings.Cancel, Strings.Delete_Chart) != Strings.Delete_Chart) return;
+        await GetFromApiAsync(async () =>
+        {
+            await _connections.DeleteConnectionAsync(_connection.Id);
+            await _cache.InsertObjectAsync("ReloadDashboard", true);
+            _dialog.ShowToast(string.Format(Strings._0__has_been_deleted_, _connection.FirstName), ToastType.Success, ToastLength.Long);
+            _isAdded = true;
+            await BackAsync();
+        }, true, null, true, true);
+    }
+
+    #endregion
+}
