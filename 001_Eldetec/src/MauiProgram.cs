@@ -1,29 +1,32 @@
 using System.Net.Http;
 using CommunityToolkit.Maui;
 using Eldetec.Effects;
+#if ANDROID
 using Eldetec.Platforms.Android.Effects;
+#endif
 using Eldetec.Controls;
 using Eldetec.Services;
 using Eldetec.Services.Analytics;
 using Eldetec.Services.Api;
-using Eldetec.Services.Models;
 using Eldetec.Services.Storage;
 using Eldetec.Utilities;
 using Eldetec.Utilities.Constants;
-using Eldetec.Utilities.Converters;
-using Eldetec.ViewModels.Profile;
-using Eldetec.ViewModels.Reflections;
-using Eldetec.ViewModels.Rituals;
-using Eldetec.ViewModels.Rituals.Common;
+using Eldetec.Utilities.Extensions;
+using FFImageLoading.Maui;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Maui.Handlers;
 using Newtonsoft.Json;
 using Plugin.LocalNotification;
+#if ANDROID
 using Eldetec.Platforms.Android.Renderers;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Compatibility.Hosting;
+#endif
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Hosting;
+using RGPopup.Maui.Extensions;
+using Sharpnado.Tabs;
+using SkiaSharp.Views.Maui.Controls.Hosting;
 
 namespace Eldetec
 {
@@ -53,12 +56,21 @@ namespace Eldetec
 					});
 				})
 				.UseMauiCommunityToolkit()
+				.UseFFImageLoading()
+				.UseMauiRGPopup()
+				.UseSharpnadoTabs(loggerEnable: false)
+				.UseSkiaSharp()
+				.ConfigureCulture()
+				.ConfigureAppSettings()
+				.ConfigureServices()
+				.ConfigureViewModels()
 				.ConfigureEssentials(essentials =>
 				{
 					// Version tracking has to be enabled at startup so that first-launch and
 					// version-change checks have data from this launch onward.
 					essentials.UseVersionTracking();
 				})
+#if ANDROID
 				.ConfigureEffects(effects =>
 				{
 					// Maps the shared SafeAreaEffect to its Android implementation. Both types
@@ -73,6 +85,7 @@ namespace Eldetec
 					handlers.AddCompatibilityRenderer(typeof(GradientLabel), typeof(GradientLabelRenderer));
 					handlers.AddCompatibilityRenderer(typeof(NullableTimePicker), typeof(NullableTimePickerRenderer));
 				})
+#endif
 				.ConfigureFonts(fonts =>
 				{
 					// The second argument is the alias used as FontFamily in styles and code.
@@ -110,7 +123,9 @@ namespace Eldetec
 					fonts.AddFont("PlayfairDisplay-SemiBoldItalic.ttf", "PlayfairDisplaySemiBoldItalic");
 				});
 
-			return builder.Build();
+			var app = builder.Build();
+			App.ServiceProvider = app.Services;
+			return app;
 		}
 	}
 }
