@@ -1,5 +1,6 @@
 // Stand-in for Sharpnado.Tabs' ViewSwitcher: shows only the child at SelectedIndex, loads a lazy
-// child the first time it is shown, and runs OnHideCommand/OnShowCommand with the child's index.
+// child the first time it is shown, and runs OnHideCommand/OnShowCommand with the child's index
+// when the selection moves from one child to another (the first selection only shows its child).
 using System.Windows.Input;
 
 namespace Sharpnado.Tabs;
@@ -52,7 +53,8 @@ public class ViewSwitcher : Grid
         }
         if (newIndex >= 0 && newIndex < Children.Count)
             Show((View)Children[newIndex], true);
-        Execute(OnShowCommand, newIndex);
+        if (oldIndex >= 0)
+            Execute(OnShowCommand, newIndex);
     }
 
     private static void Show(View view, bool shown)

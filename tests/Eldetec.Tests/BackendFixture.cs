@@ -32,6 +32,9 @@ public sealed class BackendFixture : IAsyncLifetime
     /// <summary>The backend's address, e.g. http://127.0.0.1:5080.</summary>
     public string BackendUrl { get; }
 
+    /// <summary>The backend's data: users, tokens, codes; a test changes it while holding <c>Store.Gate</c>.</summary>
+    public Backend.Store Store => (Backend.Store)_backend.Services.GetService(typeof(Backend.Store));
+
     public string DataRoot { get; } = Path.Combine(Path.GetTempPath(), "eldetec-tests", Guid.NewGuid().ToString("N"));
 
     public async Task InitializeAsync()

@@ -1,0 +1,44 @@
+using Eldetec.Pages.Authentication;
+using Eldetec.Pages.Dashboard;
+using Eldetec.ViewModels.Authentication;
+
+namespace Eldetec.Tests;
+
+/// <summary>Job A1: the app opens on the splash and shows the screen the stored session calls for.</summary>
+[Collection("App")]
+public class StartupTests(BackendFixture backend)
+{
+    [Fact]
+    public async Task A1_NoStoredToken_ShowsSignUpUnderAppShell()
+    {
+        await using var app = await AppHarness.StartAsync(backend);
+
+        var page = await app.WaitForPageAsync<OnboardingStepOnePage>();
+
+        Assert.IsType<AppShell>(await app.Ui(() => page.Window.Page));
+        Assert.Equal(new[] { "LoadingPage", "OnboardingStepOnePage" }, app.Screens.Select(p => p.GetType().Name));
+    }
+
+    [Fact]
+    public async Task A1_StoredToken_IncompleteProfileShowsPhotoStep_CompleteProfileShowsDashboard()
+    {
+        await using var app = await AppHarness.StartAsync(backend);
+        var email = AppHarness.NewEmail();
+        var signUp = await app.WaitForViewModelAsync<OnboardingStepOneViewModel>();
+        await app.Ui(() => { signUp.Email = email; signUp.Password = "Passw0rd!"; });
+        await app.TapAsync(signUp.CreateAccountCommand);
+        await app.WaitForPageAsync<ProfilePhotoRegistrationPage>();
+
+        await app.RestartAsync();
+        await app.WaitForPageAsync<ProfilePhotoRegistrationPage>();
+
+        await app.Store.Gate.WaitAsync();
+        var user = app.Store.ByEmail(email);
+        (user.FirstName, user.BirthDate, user.HomeTown) = ("Ada", new DateTime(1990, 5, 17), "Lisbon, Portugal");
+        app.Store.Gate.Release();
+        await app.RestartAsync();
+
+        await app.WaitForPageAsync<DashboardPage>();
+        Assert.Equal(nameof(DashboardPage), await app.Ui(() => Shell.Current.Navigation.NavigationStack[1].GetType().Name));
+    }
+}
