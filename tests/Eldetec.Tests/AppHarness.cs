@@ -132,6 +132,32 @@ public sealed class AppHarness : IAsyncDisposable
 
     public Task<T> Ui<T>(Func<Task<T>> work) => HeadlessApp.OnUi(work);
 
+    public const string Password = "Passw0rd!";
+
+    /// <summary>
+    /// A new user signs up through the app (e-mail and <see cref="Password"/>); the backend then holds
+    /// their birth data as the birth step would leave it, and the app restarts into the dashboard
+    /// (for a free user the paywall is pushed over it). Returns the user's e-mail.
+    /// </summary>
+    public async Task<string> SignUpWithBirthDataAsync(string birthTime = "14:30:00")
+    {
+        var email = NewEmail();
+        var signUp = await WaitForViewModelAsync<ViewModels.Authentication.OnboardingStepOneViewModel>();
+        await Ui(() => { signUp.Email = email; signUp.Password = Password; });
+        await TapAsync(signUp.CreateAccountCommand);
+        await WaitForPageAsync<Pages.Authentication.ProfilePhotoRegistrationPage>();
+
+        await Store.Gate.WaitAsync();
+        var user = Store.ByEmail(email);
+        (user.FirstName, user.BirthDate, user.BirthTime) = ("Ada", new DateTime(1990, 5, 17), birthTime);
+        (user.BirthPlace, user.HomeTown, user.PlaceId, user.HasCompletedOnboarding) = ("London, UK", "London, UK", "pl-lon-008", true);
+        Store.Gate.Release();
+
+        await RestartAsync();
+        await WaitForPageAsync<Pages.Dashboard.DashboardPage>();
+        return email;
+    }
+
     /// <summary>An e-mail address no other test uses.</summary>
     public static string NewEmail() => $"user{Guid.NewGuid():N}@mail.example";
 
