@@ -158,6 +158,18 @@ public sealed class AppHarness : IAsyncDisposable
         return email;
     }
 
+    /// <summary>
+    /// The user buys the plan the paywall on screen offers first; the store answers paid only
+    /// because the test marks that product bought. Ends with the dashboard on screen again.
+    /// </summary>
+    public async Task BuyAllAccessAsync()
+    {
+        var paywall = await WaitForViewModelAsync<ViewModels.Subscriptions.SubscriptionPaywallViewModel>();
+        CrossInAppBilling.TestStore.MarkPurchased(await Ui(() => paywall.CurrentSubscription.Identifier));
+        await TapAsync(paywall.PurchaseSubscriptionCommand);
+        await WaitForPageAsync<Pages.Dashboard.DashboardPage>();
+    }
+
     /// <summary>An e-mail address no other test uses.</summary>
     public static string NewEmail() => $"user{Guid.NewGuid():N}@mail.example";
 
