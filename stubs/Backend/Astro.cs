@@ -216,18 +216,19 @@ public static class Astro
             return list;
         }
 
-        /// <summary>Aspects between the points of the chart, once from each side.</summary>
+        /// <summary>Aspects between the points of the chart, once from each side; both sides share the title and planet text.</summary>
         public List<object> NatalAspects()
         {
             var points = Points.Where(p => p != "South Node" && (HasTime || p is not ("Ascendant" or "Midheaven"))).ToArray();
             var list = new List<object>();
             foreach (var a in points)
                 foreach (var b in points)
-                    if (a != b && AspectOf(Norm(Lon(b) - Lon(a)), 8) is { } aspect)
+                    if (a != b && AspectOf(Norm(Lon(b) - Lon(a)), 8) is { } aspect
+                        && (Array.IndexOf(points, a) < Array.IndexOf(points, b) ? (a, b) : (b, a)) is var (first, second))
                         list.Add(new
                         {
-                            Title = $"{a} {aspect.Name.ToLowerInvariant()} {b}", Subtitle = $"{Math.Abs(aspect.Delta):0.0}° orb",
-                            PlanetIntro = $"Your {a} in {SignName(a)} speaks of {Theme(a)}.", PlanetContent = $"Your {a} {aspect.Verb} your {b}.",
+                            Title = $"{first} {aspect.Name.ToLowerInvariant()} {second}", Subtitle = $"{Math.Abs(aspect.Delta):0.0}° orb",
+                            PlanetIntro = $"Your {a} in {SignName(a)} speaks of {Theme(a)}.", PlanetContent = $"Your {first} {aspect.Verb} your {second}.",
                             Aspect = aspect.Name, AspectContent = $"Your {Theme(a)} {aspect.Verb} your {Theme(b)}: {SignName(a)} meets {SignName(b)}.",
                             NatalPlanet = a, TransitPlanet = b
                         });

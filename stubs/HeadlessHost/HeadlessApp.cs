@@ -59,7 +59,7 @@ public sealed class HeadlessApp
 
         MauiApp = Eldetec.MauiProgram.CreateMauiApp();
         App = (Eldetec.App)Services.GetRequiredService<IApplication>();
-        _screen.Open(App, new MauiContext(Services));
+        _screen.Open(App, new MauiContext(new DeviceDialogs(Services)));
         ((IWindow)Window).Created();
         ((IWindow)Window).Activated();
     }

@@ -1,7 +1,9 @@
 // Stands in for the Android activity's window and MAUI's platform Shell renderer: the window's
 // handler (which gives the app its MauiContext), the Shell's current ShellContent page, which the
 // platform's Shell fragments create when a Shell is shown and after each navigation to a root, and
-// what is on screen (a popup over a modal page over the Shell's or the window's page).
+// what is on screen (a popup over a modal page over the Shell's or the window's page), over which
+// dialogs are shown.
+using System.Reflection;
 using Microsoft.Maui.Handlers;
 using RGPopup.Maui.Services;
 
@@ -10,6 +12,7 @@ namespace HeadlessHost;
 sealed class HeadlessWindow
 {
     Shell _shell;
+    Page _root;
     Page _shown;
     bool _refreshQueued;
 
@@ -80,6 +83,8 @@ sealed class HeadlessWindow
             return;
         if (Window.Page != _shell)
             Follow(Window.Page as Shell);
+        if (Window.Page != _root && (_root = Window.Page) != null)
+            ShowsDialogs(Window);
         if (_shell?.CurrentItem?.CurrentItem?.CurrentItem is IShellContentController content && content.Page == null)
             content.GetOrCreateContent();
         Show(PageOnScreen);
@@ -92,6 +97,17 @@ sealed class HeadlessWindow
             _shown = page;
             ScreenChanged?.Invoke(page);
         }
+    }
+
+    /// <summary>
+    /// As when the window's page gets its platform view: the page counts as shown, and dialogs over
+    /// it go through the window's services (DeviceDialogs).
+    /// </summary>
+    static void ShowsDialogs(Window window)
+    {
+        typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)!.SetValue(window.Page, true);
+        var alerts = typeof(Window).GetProperty("AlertManager", BindingFlags.Instance | BindingFlags.NonPublic)!;
+        alerts.PropertyType.GetMethod("Subscribe")!.Invoke(alerts.GetValue(window), null);
     }
 
     sealed class Handler : ElementHandler<IWindow, object>

@@ -1,5 +1,6 @@
 // Stand-in for SkiaSharp.Views.Maui's SKCanvasView and SKPaintSurfaceEventArgs, and the
-// UseSkiaSharp builder extension. InvalidateSurface paints on an off-screen SKSurface of the view's size.
+// UseSkiaSharp builder extension. InvalidateSurface paints on an off-screen SKSurface of the view's size
+// in device pixels (the view's size times the display density), as the real view's canvas is.
 using SkiaSharp.Views.Maui;
 
 namespace SkiaSharp.Views.Maui
@@ -29,8 +30,12 @@ namespace SkiaSharp.Views.Maui.Controls
 
         public void InvalidateSurface()
         {
-            var width = (int)Math.Ceiling(Width > 0 ? Width : WidthRequest);
-            var height = (int)Math.Ceiling(Height > 0 ? Height : HeightRequest);
+            // Nothing lays views out here: an unplaced view gets the size it requests, as its layout would give it.
+            if (Width <= 0 && WidthRequest > 0 && HeightRequest > 0)
+                Layout(new Rect(X, Y, WidthRequest, HeightRequest));
+            var density = DeviceDisplay.Current.MainDisplayInfo.Density;
+            var width = (int)Math.Round((Width > 0 ? Width : WidthRequest) * density);
+            var height = (int)Math.Round((Height > 0 ? Height : HeightRequest) * density);
             if (width <= 0 || height <= 0)
                 return;
 

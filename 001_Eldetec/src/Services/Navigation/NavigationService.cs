@@ -19,7 +19,8 @@ public class NavigationService : INavigationService
 
     public Task GoToAsync(string route, bool animate = true)
     {
-        return Shell.Current.GoToAsync(route, animate);
+        // Shell unescapes a query value and then URL-decodes it again, turning an escaped "+" into a space.
+        return Shell.Current.GoToAsync(route.Replace("%2B", "%252B"), animate);
     }
 
     public Task GoToAsync(string route, IDictionary<string, object> parameters, bool animate = true)

@@ -1,5 +1,7 @@
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using Eldetec.Models.Data;
+using Eldetec.Models.Response;
 using Eldetec.Resources.Strings;
 using Eldetec.Services.Cache;
 using Eldetec.Services.Connection;
@@ -9,6 +11,7 @@ using Eldetec.Services.Logging;
 using Eldetec.Services.Navigation;
 using Eldetec.Services.Notification;
 using Eldetec.Services.Platform;
+using Eldetec.Utilities.Constants;
 using Eldetec.Utilities.Enums;
 
 namespace Eldetec.ViewModels.Connections;
@@ -18,6 +21,7 @@ public partial class EditChartViewModel : AddChartViewModel
     #region Read only Fields
 
     private readonly IConnectionsService _connections;
+    private bool _isDeleted;
 
     #endregion
 
@@ -52,7 +56,34 @@ public partial class EditChartViewModel : AddChartViewModel
     {
         // A connected user's birth data is their own; only charts entered here can be changed.
         IsEditable = _connection?.StatusType != ConnectionStatus.Connected;
+        // The form opens on the chart as it stands; the base fills in the name and birth date.
+        Pronoun = Pronouns?.FirstOrDefault(x => Equals(x.Value, _connection?.Pronoun));
+        BirthPlace = string.IsNullOrEmpty(_connection?.BirthPlace) ? null : new(_connection.BirthPlace, new GooglePlaceAutoCompletePredictionResponse { Description = _connection.BirthPlace, PlaceId = _connection.PlaceId });
+        BirthTime = TimeSpan.TryParse(_connection?.BirthTime, out var birthTime) ? birthTime : null;
+        IsBirthTimeNull = BirthTime is null;
         return base.InitAsync();
+    }
+
+    public override async Task BackAsync()
+    {
+        if (_isAdded)
+        {
+            // The chart's own pages read these entries: after a save or a delete they fetch again.
+            await _cache.InvalidateAsync<ConnectionResponse>(CacheKeys.GetConnectionAsync(_connection?.Id));
+            await _cache.InvalidateAsync<ConnectionChartContent>(CacheKeys.GetConnectionChartContentAsync(_connection?.Id));
+            await _cache.InvalidateAsync<WheelChartContent>(CacheKeys.GetConnectionWheelChartContentAsync(_connection?.Id));
+            await _cache.InvalidateAllAsync<ConnectionChartComparisonContent>();
+        }
+
+        // A deleted chart's page under its planet page is gone as well.
+        if (_isDeleted && Screen == nameof(ChartDetailViewModel))
+        {
+            _platform.SetStatusBarStyle(AppConstants.Black, false);
+            await _navigation.GoToAsync("../../..", false);
+            return;
+        }
+
+        await base.BackAsync();
     }
 
     #endregion
@@ -68,7 +99,7 @@ public partial class EditChartViewModel : AddChartViewModel
             await _connections.DeleteConnectionAsync(_connection.Id);
             await _cache.InsertObjectAsync("ReloadDashboard", true);
             _dialog.ShowToast(string.Format(Strings._0__has_been_deleted_, _connection.FirstName), ToastType.Success, ToastLength.Long);
-            _isAdded = true;
+            _isAdded = _isDeleted = true;
             await BackAsync();
         }, true, null, true, true);
     }

@@ -400,7 +400,7 @@ public partial class WeatherTabViewModel : BaseListViewModel<ObservableObject>
                         ToastLength.Long);
                     return;
                 }
-            });
+            }, showToastOnError: false);
     }
 
     private async Task CheckLocalNotificationAsync()

@@ -202,6 +202,7 @@ public partial class BirthTimePopupViewModel : BaseViewModel
             var collectiveNotificationStatus = await _cache.GetObjectAsync<bool>(CacheKeys.CollectiveWeatherNotifications);
             var weatherNotificationStatus = await _cache.GetObjectAsync<bool>(CacheKeys.PersonalWeatherNotifications);
             var transitsNotificationStatus = await _cache.GetObjectAsync<bool>(CacheKeys.LongTermTransitsEventsNotifications);
+            var hasSeenPushPopup = await _cache.GetObjectAsync<bool>(CacheKeys.HasSeenPushPopup);
 
             // A null BirthTime writes an empty string, which InitAsync reads back as no birth
             // time.
@@ -216,6 +217,7 @@ public partial class BirthTimePopupViewModel : BaseViewModel
             await _cache.InsertObjectAsync(CacheKeys.CollectiveWeatherNotifications, collectiveNotificationStatus);
             await _cache.InsertObjectAsync(CacheKeys.PersonalWeatherNotifications, weatherNotificationStatus);
             await _cache.InsertObjectAsync(CacheKeys.LongTermTransitsEventsNotifications, transitsNotificationStatus);
+            await _cache.InsertObjectAsync(CacheKeys.HasSeenPushPopup, hasSeenPushPopup);
 
             // All reminders are cancelled first and only the enabled kinds rescheduled, so none
             // remain planned from the old birth time.
