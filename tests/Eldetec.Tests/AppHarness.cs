@@ -64,6 +64,7 @@ public sealed class AppHarness : IAsyncDisposable
     {
         lock (_screens) { _screens.Clear(); _seen = 0; }
         await Host.StopAsync();
+        await Backend.QuietAsync();
         Host = await HeadlessApp.StartAsync(Host.DataRoot, OnScreen);
     }
 
@@ -176,6 +177,7 @@ public sealed class AppHarness : IAsyncDisposable
     public async ValueTask DisposeAsync()
     {
         await Host.StopAsync();
+        await Backend.QuietAsync();
         try { Directory.Delete(Host.DataRoot, true); } catch (IOException) { }
     }
 }

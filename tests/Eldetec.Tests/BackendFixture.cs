@@ -18,6 +18,8 @@ public class AppCollection : ICollectionFixture<BackendFixture>
 public sealed class BackendFixture : IAsyncLifetime
 {
     WebApplication _backend;
+    int _inFlight;
+    long _lastServed;
 
     public BackendFixture()
     {
@@ -40,8 +42,26 @@ public sealed class BackendFixture : IAsyncLifetime
     public async Task InitializeAsync()
     {
         _backend = Backend.BackendServer.Build(new[] { "--urls", BackendUrl });
+        _backend.Use(async (context, next) =>
+        {
+            Interlocked.Increment(ref _inFlight);
+            try { await next(); }
+            finally { Interlocked.Exchange(ref _lastServed, Environment.TickCount64); Interlocked.Decrement(ref _inFlight); }
+        });
         await _backend.StartAsync();
         HeadlessDevice.Install(DataRoot);
+    }
+
+    /// <summary>
+    /// Waits until the backend has served nothing for a moment, so that work a stopped app left
+    /// running (a page still loading) has ended before the next app starts on the same process.
+    /// </summary>
+    public async Task QuietAsync()
+    {
+        var end = Environment.TickCount64 + 5000;
+        while (Environment.TickCount64 < end &&
+               (Volatile.Read(ref _inFlight) > 0 || Environment.TickCount64 - Interlocked.Read(ref _lastServed) < 300))
+            await Task.Delay(50);
     }
 
     public async Task DisposeAsync()
