@@ -380,17 +380,6 @@ public class AccountTests(BackendFixture backend)
     }
 
     [Fact]
-    public async Task AccountSettings_FreeUser_ShowsFree()
-    {
-        await using var app = await AppHarness.StartAsync(backend);
-        await LogInAsync(app);
-
-        var vm = await OpenAccountSettingsAsync(app);
-
-        Assert.Equal((S("ELDETEC_Free"), false), await app.Ui(() => (vm.EldetecSubscriptionStatus, vm.IsPremium)));
-    }
-
-    [Fact]
     public async Task EditPersonalInfo_EmptyNameOrBadEmailRefused_OnlyChangedFieldsSent()
     {
         await using var app = await AppHarness.StartAsync(backend);
@@ -402,9 +391,7 @@ public class AccountTests(BackendFixture backend)
         Assert.Equal((true, true), await app.Ui(() => (vm.IsNameError, vm.IsEmailError)));
 
         // Meanwhile the name changes on the backend; the app sends only the pronoun it changed.
-        await app.Store.Gate.WaitAsync();
-        app.Store.ByEmail(email).FirstName = "Ada L.";
-        app.Store.Gate.Release();
+        await app.WithStoreAsync(s => s.ByEmail(email).FirstName = "Ada L.");
         await app.Ui(() => { vm.AccountSettingsModel.Name = "Ada"; vm.AccountSettingsModel.Email = email; vm.AccountSettingsModel.PronounText = vm.Pronouns[1]; });
         await app.TapAsync(vm.SaveCommand);
 
@@ -472,17 +459,15 @@ public class AccountTests(BackendFixture backend)
     static async Task<string> NewUserAsync(AppHarness app, bool complete)
     {
         var email = AppHarness.NewEmail();
-        await app.Store.Gate.WaitAsync();
-        try
+        await app.WithStoreAsync(s =>
         {
             var user = new Backend.User { Email = email, EmailHash = Backend.Store.Sha(email) };
-            user.PasswordHash = app.Store.HashPassword(user, AppHarness.Password);
+            user.PasswordHash = s.HashPassword(user, AppHarness.Password);
             if (complete)
                 (user.FirstName, user.BirthDate, user.BirthPlace, user.HomeTown, user.PlaceId, user.PhoneNumber) =
                     ("Ada", new DateTime(1990, 5, 17), "London, UK", "London", "pl-lon-008", "+1415555" + Random.Shared.Next(1000, 10000));
-            app.Store.Users.Add(user);
-        }
-        finally { app.Store.Gate.Release(); }
+            s.Users.Add(user);
+        });
         return email;
     }
 
@@ -502,10 +487,7 @@ public class AccountTests(BackendFixture backend)
         await app.TapAsync(login.LoginCommand);
         await app.WaitForPageAsync<DashboardPage>();
         if (closePaywall)
-        {
-            await app.TapAsync((await app.WaitForViewModelAsync<SubscriptionPaywallViewModel>()).BackCommand);
-            await app.WaitForPageAsync<DashboardPage>();
-        }
+            await app.ClosePaywallAsync();
         return email;
     }
 

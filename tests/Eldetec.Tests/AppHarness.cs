@@ -25,8 +25,14 @@ public sealed class AppHarness : IAsyncDisposable
 
     public BackendFixture Backend { get; }
 
-    /// <summary>The backend's data (users, codes, offer codes...); change it while holding <c>Store.Gate</c>.</summary>
+    /// <summary>The backend's data (users, codes, offer codes...); change it through <see cref="WithStoreAsync"/>.</summary>
     public Backend.Store Store => Backend.Store;
+
+    /// <summary>Changes the backend's data while holding <c>Store.Gate</c>.</summary>
+    public Task WithStoreAsync(Action<Backend.Store> change) => Backend.WithStoreAsync(change);
+
+    /// <summary>Reads the backend's data while holding <c>Store.Gate</c>.</summary>
+    public Task<T> FromStoreAsync<T>(Func<Backend.Store, T> read) => Backend.FromStoreAsync(read);
 
     public HeadlessApp Host { get; private set; }
 
@@ -47,6 +53,9 @@ public sealed class AppHarness : IAsyncDisposable
         UserDialogs.Responder = DefaultResponder;
         HeadlessDevice.ContactToPick = null;
         HeadlessDevice.PhotoToPick = null;
+        NativeMedia.MediaGallery.PickSource = [];
+        NativeMedia.MediaGallery.CaptureSource = null;
+        OneSignalSDK.DotNet.OneSignal.User.PushSubscription.OptOut();
         lock (HeadlessDevice.AddressBook) HeadlessDevice.AddressBook.Clear();
         CrossInAppBilling.TestStore.Clear();
         LocalNotificationCenter.NotificationsEnabled = false;
@@ -109,13 +118,23 @@ public sealed class AppHarness : IAsyncDisposable
     public async Task UntilAsync(Func<bool> condition, string what = "the condition")
     {
         var end = DateTime.UtcNow + Timeout;
-        while (!await Ui(condition))
+        while (!await UiWithinAsync(condition, end - DateTime.UtcNow))
         {
             if (DateTime.UtcNow > end)
-                throw new TimeoutException($"Timed out waiting for {what}; on screen: {(await PageOnScreenAsync())?.GetType().Name}; " +
+            {
+                var onScreen = await UiWithinAsync(() => Host.PageOnScreen?.GetType().Name ?? "nothing", TimeSpan.FromSeconds(1)) ?? "? (UI thread busy)";
+                throw new TimeoutException($"Timed out waiting for {what}; on screen: {onScreen}; " +
                     $"came on screen: {string.Join(", ", Screens.Select(p => p.GetType().Name))}; UI thread crashes: {string.Join(" | ", HeadlessDevice.Crashes)}");
+            }
             await Task.Delay(20);
         }
+    }
+
+    /// <summary>The work's result on the UI thread, or default if it has not ended within <paramref name="time"/>.</summary>
+    async Task<T> UiWithinAsync<T>(Func<T> work, TimeSpan time)
+    {
+        try { return await Ui(work).WaitAsync(time > TimeSpan.Zero ? time : TimeSpan.Zero); }
+        catch (TimeoutException) { return default; }
     }
 
     /// <summary>A tap: runs the command on the UI thread and waits for it to end.</summary>
@@ -148,11 +167,12 @@ public sealed class AppHarness : IAsyncDisposable
         await TapAsync(signUp.CreateAccountCommand);
         await WaitForPageAsync<Pages.Authentication.ProfilePhotoRegistrationPage>();
 
-        await Store.Gate.WaitAsync();
-        var user = Store.ByEmail(email);
-        (user.FirstName, user.BirthDate, user.BirthTime) = ("Ada", new DateTime(1990, 5, 17), birthTime);
-        (user.BirthPlace, user.HomeTown, user.PlaceId, user.HasCompletedOnboarding) = ("London, UK", "London, UK", "pl-lon-008", true);
-        Store.Gate.Release();
+        await WithStoreAsync(store =>
+        {
+            var user = store.ByEmail(email);
+            (user.FirstName, user.BirthDate, user.BirthTime) = ("Ada", new DateTime(1990, 5, 17), birthTime);
+            (user.BirthPlace, user.HomeTown, user.PlaceId, user.HasCompletedOnboarding) = ("London, UK", "London, UK", "pl-lon-008", true);
+        });
 
         await RestartAsync();
         await WaitForPageAsync<Pages.Dashboard.DashboardPage>();
@@ -169,6 +189,22 @@ public sealed class AppHarness : IAsyncDisposable
         CrossInAppBilling.TestStore.MarkPurchased(await Ui(() => paywall.CurrentSubscription.Identifier));
         await TapAsync(paywall.PurchaseSubscriptionCommand);
         await WaitForPageAsync<Pages.Dashboard.DashboardPage>();
+    }
+
+    /// <summary>A free user closes the paywall pushed over the dashboard; returns the dashboard's view model.</summary>
+    public async Task<ViewModels.Dashboard.DashboardViewModel> ClosePaywallAsync()
+    {
+        await TapAsync((await WaitForViewModelAsync<ViewModels.Subscriptions.SubscriptionPaywallViewModel>()).BackCommand);
+        return (ViewModels.Dashboard.DashboardViewModel)(await WaitForPageAsync<Pages.Dashboard.DashboardPage>()).BindingContext;
+    }
+
+    /// <summary>Pixels in the colour a chart wheel draws the planets' dots in.</summary>
+    public static int PlanetDots(SkiaSharp.SKImage image)
+    {
+        if (image == null)
+            return 0;
+        using var bitmap = SkiaSharp.SKBitmap.FromImage(image);
+        return bitmap.Pixels.Count(p => p == new SkiaSharp.SKColor(0xAA, 0xB1, 0xD9));
     }
 
     /// <summary>An e-mail address no other test uses.</summary>

@@ -37,6 +37,17 @@ public sealed class BackendFixture : IAsyncLifetime
     /// <summary>The backend's data: users, tokens, codes; a test changes it while holding <c>Store.Gate</c>.</summary>
     public Backend.Store Store => (Backend.Store)_backend.Services.GetService(typeof(Backend.Store));
 
+    /// <summary>Changes the backend's data while holding <c>Store.Gate</c>.</summary>
+    public Task WithStoreAsync(Action<Backend.Store> change) => FromStoreAsync(store => { change(store); return true; });
+
+    /// <summary>Reads the backend's data while holding <c>Store.Gate</c>.</summary>
+    public async Task<T> FromStoreAsync<T>(Func<Backend.Store, T> read)
+    {
+        await Store.Gate.WaitAsync();
+        try { return read(Store); }
+        finally { Store.Gate.Release(); }
+    }
+
     public string DataRoot { get; } = Path.Combine(Path.GetTempPath(), "eldetec-tests", Guid.NewGuid().ToString("N"));
 
     public async Task InitializeAsync()

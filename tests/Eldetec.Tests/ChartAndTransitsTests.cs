@@ -12,7 +12,6 @@ using Eldetec.ViewModels.Popup;
 using Eldetec.ViewModels.Subscriptions;
 using Eldetec.ViewModels.Transits;
 using Sharpnado.Tabs;
-using SkiaSharp;
 using SkiaSharp.Views.Maui.Controls;
 
 namespace Eldetec.Tests;
@@ -41,7 +40,7 @@ public class ChartAndTransitsTests(BackendFixture backend)
         await app.Ui(() => chart.ExpandedCommand.Execute(null));
         Assert.True(await app.Ui(() => canvas.IsVisible));
         // The planets' dots and names are drawn in their own colour once the wheel chart arrives.
-        await app.UntilAsync(() => DotPixels(canvas.LastImage) > 0, "the planets drawn on the wheel");
+        await app.UntilAsync(() => AppHarness.PlanetDots(canvas.LastImage) > 0, "the planets drawn on the wheel");
     }
 
     [Fact]
@@ -145,19 +144,20 @@ public class ChartAndTransitsTests(BackendFixture backend)
         await app.TapAsync(helper.BackCommand);
         await app.WaitForPageAsync<MyChartDetailPage>();
         await ScrollAsync(app, page);
-        await Task.Delay(1000);
+        await app.UntilAsync(() => !detail.AspectsTabViewModel.ScrolledCommand.IsRunning, "the scroll handled");
         Assert.Single(app.Screens.OfType<AspectHelperPage>());
     }
 
     [Fact]
     public async Task E1_Transits_TodayAndAPickedDate_ShortAndLongTerm_Refresh()
     {
+        var today = DateTime.Today;
         await using var app = await AppHarness.StartAsync(backend);
         var email = await app.SignUpWithBirthDataAsync();
         var view = await app.Ui(async () => Find<TransitsTabView>(await DashboardTabAsync(app, 2)));
         var transits = view.ViewModel;
         await app.UntilAsync(() => transits.Initialized, "today's transits");
-        Assert.Equal(DateTime.Today, transits.Date.Date);
+        Assert.InRange(transits.Date, today, DateTime.Now);
         Assert.Equal(Expected(1990, transits.Date, shortTerm: true), Shown(transits.ShortPlanetTransits));
         Assert.Equal(Expected(1990, transits.Date, shortTerm: false), Shown(transits.LongPlanetTransits));
 
@@ -294,23 +294,15 @@ public class ChartAndTransitsTests(BackendFixture backend)
     static Task TapTransitAsync(AppHarness app, Page page, TransitCellViewModel transit) =>
         TapCellAsync<TransitCell>(app, page, c => c == transit);
 
-    static async Task SetBirthDateAsync(AppHarness app, string email, DateTime? date)
-    {
-        await app.Store.Gate.WaitAsync();
-        app.Store.ByEmail(email).BirthDate = date;
-        app.Store.Gate.Release();
-    }
+    static Task SetBirthDateAsync(AppHarness app, string email, DateTime? date) =>
+        app.WithStoreAsync(s => s.ByEmail(email).BirthDate = date);
 
-    static Task ScrollAsync(AppHarness app, Page page) =>
-        app.Ui(() => Find<ScrollView>(Find<AspectsTabView>(page)).SetScrolledPosition(0, 120));
-
-    static int DotPixels(SKImage image)
+    /// <summary>The user scrolls the aspects tab further down.</summary>
+    static Task ScrollAsync(AppHarness app, Page page) => app.Ui(() =>
     {
-        if (image == null)
-            return 0;
-        using var bitmap = SKBitmap.FromImage(image);
-        return bitmap.Pixels.Count(p => p == new SKColor(0xAA, 0xB1, 0xD9));
-    }
+        var scroll = Find<ScrollView>(Find<AspectsTabView>(page));
+        scroll.SetScrolledPosition(0, scroll.ScrollY + 120);
+    });
 
     /// <summary>
     /// The signed-up user on the paywall pushed over the dashboard buys All Access or closes it;
@@ -321,8 +313,8 @@ public class ChartAndTransitsTests(BackendFixture backend)
         if (buy)
             await app.BuyAllAccessAsync();
         else
-            await app.TapAsync((await app.WaitForViewModelAsync<SubscriptionPaywallViewModel>()).BackCommand);
-        var dashboard = buy ? (DashboardPage)await app.PageOnScreenAsync() : await app.WaitForPageAsync<DashboardPage>();
+            await app.ClosePaywallAsync();
+        var dashboard = (DashboardPage)await app.PageOnScreenAsync();
         await PickTabAsync(app, dashboard, index);
         return dashboard;
     }

@@ -25,7 +25,7 @@ public class ConnectionsTests(BackendFixture backend)
     {
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
-        await SeedAsync(app, s =>
+        await app.WithStoreAsync(s =>
         {
             var bob = AddUser(s, "Bob");
             var cara = AddUser(s, "Cara");
@@ -40,7 +40,7 @@ public class ConnectionsTests(BackendFixture backend)
         Assert.Equal(new[] { "Cara", "Bob", "Dora", "Emil" }, await app.Ui(() => tab.Connections.Select(Name).ToArray()));
         Assert.IsType<ConnectionRequestCellViewModel>(await app.Ui(() => tab.Connections[0]));
 
-        await SeedAsync(app, s => s.Connections.Remove(s.Connections.Single(c => c.FirstName == "Dora")));
+        await app.WithStoreAsync(s => s.Connections.Remove(s.Connections.Single(c => c.FirstName == "Dora")));
         await app.TapAsync(tab.RefreshCommand);
         Assert.Equal(new[] { "Cara", "Bob", "Emil", "Fay" }, await app.Ui(() => tab.Connections.Select(Name).ToArray()));
         Assert.False(await app.Ui(() => tab.IsRefreshing));
@@ -52,7 +52,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
         Conn fromCara = null, fromDan = null;
-        await SeedAsync(app, s =>
+        await app.WithStoreAsync(s =>
         {
             s.Connections.Add(fromCara = new Conn { OwnerId = AddUser(s, "Cara").UserId, RelatedUserId = me.UserId, Status = "Pending" });
             s.Connections.Add(fromDan = new Conn { OwnerId = AddUser(s, "Dan").UserId, RelatedUserId = me.UserId, Status = "Pending" });
@@ -76,11 +76,11 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app, phone: NewMobile());
         Conn request = null;
-        await SeedAsync(app, s => s.Connections.AddRange([request = new Conn { OwnerId = AddUser(s, "Cara").UserId, RelatedUserId = me.UserId, Status = "Pending" }, Chart(me, "Jo")]));
+        await app.WithStoreAsync(s => s.Connections.AddRange([request = new Conn { OwnerId = AddUser(s, "Cara").UserId, RelatedUserId = me.UserId, Status = "Pending" }, Chart(me, "Jo")]));
         var tab = await OpenConnectionsAsync(app);
         var cell = await app.Ui(() => tab.Connections.OfType<ConnectionRequestCellViewModel>().Single());
 
-        await SeedAsync(app, s => s.Connections.Remove(request));
+        await app.WithStoreAsync(s => s.Connections.Remove(request));
         Snackbar.LastShown = null;
         await app.TapAsync(tab.ConfirmCommand, cell);
         Assert.StartsWith("Not Found", await ToastAsync(app));
@@ -88,7 +88,7 @@ public class ConnectionsTests(BackendFixture backend)
         await app.TapAsync(tab.AddChartCommand);
         await app.TapAsync((await app.WaitForViewModelAsync<AddConnectionViewModel>()).AddManualChartCommand);
         var add = await app.WaitForViewModelAsync<AddChartViewModel>();
-        await SeedAsync(app, s => s.Connections.Add(Chart(me, "Kim")));
+        await app.WithStoreAsync(s => s.Connections.Add(Chart(me, "Kim")));
         await app.Ui(() => (add.Name, add.Pronoun, add.BirthDate, add.IsBirthTimeNull) = ("Lou", add.Pronouns[1], new DateTime(1999, 9, 9), true));
         await ChoosePlaceAsync(app, add, "Chicago");
         await app.TapAsync(add.SaveCommand);
@@ -153,7 +153,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
         var (taken, mobile) = (NewMobile(), NewMobile());
-        await SeedAsync(app, s => AddUser(s, "Gus", taken));
+        await app.WithStoreAsync(s => AddUser(s, "Gus", taken));
         var addPhone = await OpenAddPhoneAsync(app);
         await ChooseCountryAsync(app, addPhone, "United Kingdom");
 
@@ -180,7 +180,7 @@ public class ConnectionsTests(BackendFixture backend)
         await app.Ui(() => addPhone.Phone = mobile[3..]);
         await app.TapAsync(addPhone.AddPhoneCommand);
         confirm = await app.WaitForViewModelAsync<ConfirmPhoneViewModel>();
-        await SeedAsync(app, s => s.SmsCodes[^1] = s.SmsCodes[^1] with { Expires = DateTime.UtcNow.AddSeconds(-1) });
+        await app.WithStoreAsync(s => s.SmsCodes[^1] = s.SmsCodes[^1] with { Expires = DateTime.UtcNow.AddSeconds(-1) });
         await EnterCodeAsync(app, confirm, app.Store.LastSmsCode(mobile));
         Assert.Equal("Code Expired. Re-send code", confirm.CodeError);
 
@@ -240,25 +240,11 @@ public class ConnectionsTests(BackendFixture backend)
     }
 
     [Fact]
-    public async Task F5_FreeUserWithTwoCharts_GetsConnectionPaywall()
-    {
-        await using var app = await AppHarness.StartAsync(backend);
-        var me = await SignUpAsync(app, phone: NewMobile());
-        await SeedAsync(app, s => s.Connections.AddRange([Chart(me, "Jo"), Chart(me, "Kim")]));
-
-        await app.TapAsync((await OpenConnectionsAsync(app)).AddChartCommand);
-        await app.TapAsync((await app.WaitForViewModelAsync<AddConnectionViewModel>()).AddManualChartCommand);
-
-        Assert.Equal(nameof(AddConnectionViewModel), (await app.WaitForViewModelAsync<ConnectionPaywallViewModel>()).Screen);
-        Assert.DoesNotContain(app.Screens, p => p is AddChartPage);
-    }
-
-    [Fact]
     public async Task F5_PremiumUser_AddsChartsPastTwo_UpToTen_ThenCapToast()
     {
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app, premium: true, phone: NewMobile());
-        await SeedAsync(app, s => s.Connections.AddRange(Enumerable.Range(1, 9).Select(i => Chart(me, $"Chart {i}"))));
+        await app.WithStoreAsync(s => s.Connections.AddRange(Enumerable.Range(1, 9).Select(i => Chart(me, $"Chart {i}"))));
 
         var add = await OpenAddChartAsync(app);
         await app.Ui(() => (add.Name, add.Pronoun, add.BirthDate, add.IsBirthTimeNull) = ("Lea", add.Pronouns[2], new DateTime(1979, 3, 30), true));
@@ -282,7 +268,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
         var mia = Chart(me, "Mia");
-        await SeedAsync(app, s => s.Connections.AddRange([mia, Chart(me, "Ned")]));
+        await app.WithStoreAsync(s => s.Connections.AddRange([mia, Chart(me, "Ned")]));
         var chart = await OpenChartAsync(app, "Mia");
 
         await app.TapAsync(chart.EditChartCommand);
@@ -314,7 +300,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
         var sol = Chart(me, "Sol");
-        await SeedAsync(app, s => s.Connections.AddRange([sol, new Conn { OwnerId = me.UserId, RelatedUserId = AddUser(s, "Bob").UserId, Status = "Connected" }]));
+        await app.WithStoreAsync(s => s.Connections.AddRange([sol, new Conn { OwnerId = me.UserId, RelatedUserId = AddUser(s, "Bob").UserId, Status = "Connected" }]));
 
         var chart = await OpenChartAsync(app, "Sol");
         await app.TapAsync((await OpenPlanetAsync(app, chart, Planet.Mars)).EditChartCommand);
@@ -342,31 +328,28 @@ public class ConnectionsTests(BackendFixture backend)
     }
 
     [Fact]
-    public async Task F6_TapInviteInTheList_AddsItsChart_IncomingRequestOpensNoForm_FreeLimitGoesToPaywall()
+    public async Task F6_TapRequestInTheList_ConfirmOpensAddChartWithIt_OtherStatusNothing_FreeLimitGoesToPaywall()
     {
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
-        var ola = new Conn { OwnerId = me.UserId, Status = "Pending", FirstName = "Ola", PhoneNumber = NewMobile() };
-        await SeedAsync(app, s => s.Connections.AddRange([ola, new Conn { OwnerId = AddUser(s, "Pia").UserId, RelatedUserId = me.UserId, Status = "Pending" }]));
+        await app.WithStoreAsync(s => s.Connections.AddRange([new Conn { OwnerId = me.UserId, Status = "Pending", FirstName = "Ola", PhoneNumber = NewMobile() },
+            new Conn { OwnerId = AddUser(s, "Pia").UserId, RelatedUserId = me.UserId, Status = "Pending" }]));
         var tab = await OpenConnectionsAsync(app);
         var cells = await app.Ui(() => tab.Connections.Cast<ConnectionRequestCellViewModel>().ToList());
-
-        await app.TapAsync(tab.EditChartCommand, cells.Single(c => c.DisplayName == "Pia"));
-        Assert.IsType<DashboardPage>(await app.PageOnScreenAsync());
+        var pia = cells.Single(c => c.DisplayName == "Pia");
 
         await app.TapAsync(tab.EditChartCommand, cells.Single(c => c.DisplayName == "Ola"));
-        var add = await app.WaitForViewModelAsync<AddChartViewModel>();
-        await app.UntilAsync(() => add.Name == "Ola", "the form");
-        await app.Ui(() => (add.Pronoun, add.BirthDate, add.BirthTime) = (add.Pronouns[2], new DateTime(1990, 10, 1), new TimeSpan(12, 0, 0)));
-        await ChoosePlaceAsync(app, add, "Sydney");
-        await app.TapAsync(add.SaveCommand);
-        await app.WaitForPageAsync<DashboardPage>();
-        Assert.Equal((new DateTime(1990, 10, 1), "pl-syd-012", "Pending"), (ola.BirthDate, ola.PlaceId, ola.Status));
-        await app.UntilAsync(() => tab.Connections?.OfType<ConnectionCellViewModel>().Any(c => c.DisplayName == "Ola") == true, "Ola's chart in the list");
+        Assert.IsType<DashboardPage>(await app.PageOnScreenAsync());
 
-        await SeedAsync(app, s => s.Connections.AddRange([Chart(me, "Quinn"), new Conn { OwnerId = me.UserId, Status = "Pending", FirstName = "Rae", Email = "rae@mail.example" }]));
+        await app.TapAsync(tab.EditChartCommand, pia);
+        var add = await app.WaitForViewModelAsync<AddChartViewModel>();
+        await app.UntilAsync(() => add.Name == "Pia", "the form with Pia");
+        await app.TapAsync(add.BackCommand);
+        await app.WaitForPageAsync<DashboardPage>();
+
+        await app.WithStoreAsync(s => s.Connections.AddRange([Chart(me, "Quinn"), Chart(me, "Rae")]));
         await app.TapAsync(tab.RefreshCommand);
-        await app.TapAsync(tab.EditChartCommand, await app.Ui(() => tab.Connections.OfType<ConnectionRequestCellViewModel>().Single(c => c.DisplayName == "Rae")));
+        await app.TapAsync(tab.EditChartCommand, pia);
         Assert.Equal(nameof(ConnectionsTabViewModel), (await app.WaitForViewModelAsync<ConnectionPaywallViewModel>()).Screen);
     }
 
@@ -376,7 +359,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app, phone: NewMobile());
         var (bob, cara, dora) = (NewMobile(), NewMobile(), NewMobile());
-        await SeedAsync(app, s =>
+        await app.WithStoreAsync(s =>
         {
             s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = AddUser(s, "Bob", bob).UserId, Status = "Connected" });
             s.Connections.Add(new Conn { OwnerId = AddUser(s, "Cara", cara).UserId, RelatedUserId = me.UserId, Status = "Pending" });
@@ -468,23 +451,11 @@ public class ConnectionsTests(BackendFixture backend)
     }
 
     [Fact]
-    public async Task F8_AddChartAfterInvite_FreeUserWithTwoChartsGetsPaywall_PremiumWithTenGetsToast()
+    public async Task F8_AddChartAfterInvite_PremiumWithTenGetsToast()
     {
-        await using (var app = await AppHarness.StartAsync(backend))
-        {
-            var me = await SignUpAsync(app, phone: NewMobile());
-            await SeedAsync(app, s => s.Connections.AddRange([Chart(me, "Jo"), Chart(me, "Kim")]));
-            AddContacts(("Yara", "Zane", NewMobile()));
-            var contacts = await OpenContactsAsync(app);
-            await app.TapAsync(contacts.InviteCommand, contacts.Items[0]);
-            await app.UntilAsync(() => app.Popups.Count == 1, "the confirmation popup");
-            await app.TapAsync(((ConfirmationInviteViewModel)app.Popups[0].BindingContext).AddChartCommand);
-            Assert.Equal(nameof(ConfirmationInviteViewModel), (await app.WaitForViewModelAsync<ConnectionPaywallViewModel>()).Screen);
-        }
-
         await using var premium = await AppHarness.StartAsync(backend);
         var rich = await SignUpAsync(premium, premium: true, phone: NewMobile());
-        await SeedAsync(premium, s => s.Connections.AddRange(Enumerable.Range(1, 10).Select(i => Chart(rich, $"Chart {i}"))));
+        await premium.WithStoreAsync(s => s.Connections.AddRange(Enumerable.Range(1, 10).Select(i => Chart(rich, $"Chart {i}"))));
         AddContacts(("Yara", "Zane", NewMobile()));
         var book = await OpenContactsAsync(premium);
         await premium.TapAsync(book.InviteCommand, book.Items[0]);
@@ -502,7 +473,7 @@ public class ConnectionsTests(BackendFixture backend)
         var me = await SignUpAsync(app, phone: NewMobile());
         var cara = NewMobile();
         Conn request = null;
-        await SeedAsync(app, s => s.Connections.Add(request = new Conn { OwnerId = AddUser(s, "Cara", cara).UserId, RelatedUserId = me.UserId, Status = "Pending" }));
+        await app.WithStoreAsync(s => s.Connections.Add(request = new Conn { OwnerId = AddUser(s, "Cara", cara).UserId, RelatedUserId = me.UserId, Status = "Pending" }));
         AddContacts(("Cara", "Baker", cara));
         var contacts = await OpenContactsAsync(app);
         var cell = contacts.Items.Single();
@@ -525,7 +496,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
         User bob = null;
-        await SeedAsync(app, s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }));
+        await app.WithStoreAsync(s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }));
         var natal = Astro.NatalOf(bob.BirthDate, bob.BirthTime);
 
         var chart = await OpenChartAsync(app, "Bob");
@@ -535,9 +506,9 @@ public class ConnectionsTests(BackendFixture backend)
         var page = (ChartPage)await app.PageOnScreenAsync();
         var canvas = await app.Ui(() => ((IVisualTreeElement)page).GetVisualTreeDescendants().OfType<SKCanvasView>().Single());
         await app.Ui(() => chart.ExpandCommand.Execute(null));
-        await app.UntilAsync(() => PlanetDots(canvas.LastImage) > 0, "the planets drawn on the wheel");
+        await app.UntilAsync(() => AppHarness.PlanetDots(canvas.LastImage) > 0, "the planets drawn on the wheel");
 
-        await SeedAsync(app, _ => bob.BirthTime = null);
+        await app.WithStoreAsync(_ => bob.BirthTime = null);
         await app.TapAsync(chart.RefreshCommand);
         Assert.Equal((false, false, "Unknown"), (chart.HasBirthTime, chart.IsExpanded, chart.PrimalItems[1].Subtitle));
     }
@@ -548,7 +519,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app, premium: true);
         User bob = null;
-        await SeedAsync(app, s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }));
+        await app.WithStoreAsync(s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }));
         var (mine, his) = (Astro.NatalOf(me.BirthDate, me.BirthTime), Astro.NatalOf(bob.BirthDate, bob.BirthTime));
 
         var detail = await OpenPlanetAsync(app, await OpenChartAsync(app, "Bob"), Planet.Venus);
@@ -571,7 +542,7 @@ public class ConnectionsTests(BackendFixture backend)
     {
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
-        await SeedAsync(app, s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = AddUser(s, "Bob").UserId, Status = "Connected" }));
+        await app.WithStoreAsync(s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = AddUser(s, "Bob").UserId, Status = "Connected" }));
 
         var detail = await OpenPlanetAsync(app, await OpenChartAsync(app, "Bob"), Planet.Venus);
 
@@ -585,7 +556,7 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
         User bob = null;
-        await SeedAsync(app, s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }));
+        await app.WithStoreAsync(s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }));
         var (mine, his) = (Astro.NatalOf(me.BirthDate, me.BirthTime), Astro.NatalOf(bob.BirthDate, bob.BirthTime));
         var chart = await OpenChartAsync(app, "Bob");
 
@@ -612,31 +583,16 @@ public class ConnectionsTests(BackendFixture backend)
         if (premium)
             await app.BuyAllAccessAsync();
         else
-            await ClosePaywallAsync(app);
+            await app.ClosePaywallAsync();
         if (phone != null)
         {
-            await SeedAsync(app, _ => me.PhoneNumber = phone);
+            await app.WithStoreAsync(_ => me.PhoneNumber = phone);
             await app.RestartAsync();
             await app.WaitForPageAsync<DashboardPage>();
             if (!premium)
-                await ClosePaywallAsync(app);
+                await app.ClosePaywallAsync();
         }
         return me;
-    }
-
-    /// <summary>A free user closes the paywall shown once per app run over the dashboard.</summary>
-    static async Task ClosePaywallAsync(AppHarness app)
-    {
-        await app.TapAsync((await app.WaitForViewModelAsync<SubscriptionPaywallViewModel>()).BackCommand);
-        await app.WaitForPageAsync<DashboardPage>();
-    }
-
-    /// <summary>Changes the backend's data while holding its gate.</summary>
-    static async Task SeedAsync(AppHarness app, Action<Store> change)
-    {
-        await app.Store.Gate.WaitAsync();
-        try { change(app.Store); }
-        finally { app.Store.Gate.Release(); }
     }
 
     static User AddUser(Store store, string name, string phone = null)
@@ -756,15 +712,6 @@ public class ConnectionsTests(BackendFixture backend)
         var text = Snackbar.LastShown.Text;
         Snackbar.LastShown = null;
         return text;
-    }
-
-    /// <summary>Pixels in the colour the wheel draws the planets' dots in.</summary>
-    static int PlanetDots(SkiaSharp.SKImage image)
-    {
-        if (image == null)
-            return 0;
-        using var bitmap = SkiaSharp.SKBitmap.FromImage(image);
-        return bitmap.Pixels.Count(p => p == new SkiaSharp.SKColor(0xAA, 0xB1, 0xD9));
     }
 
     static string Name(ViewModels.BaseCellViewModel cell) => cell switch

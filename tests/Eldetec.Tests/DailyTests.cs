@@ -9,7 +9,6 @@ using Eldetec.Services.Cache;
 using Eldetec.ViewModels.Dashboard;
 using Eldetec.ViewModels.Dashboard.Cells;
 using Eldetec.ViewModels.Popup;
-using Eldetec.ViewModels.Subscriptions;
 using Eldetec.ViewModels.Transits;
 using HeadlessHost;
 using Microsoft.Extensions.DependencyInjection;
@@ -74,9 +73,7 @@ public class DailyTests(BackendFixture backend)
 
         // Refresh fetches again: a changed birth date on the backend shows in the house readings.
         var before = await app.Ui(() => daily.SelfCareItems.Select(x => x.Title).ToList());
-        await app.Store.Gate.WaitAsync();
-        app.Store.ByEmail(email).BirthDate = new DateTime(1971, 11, 2);
-        app.Store.Gate.Release();
+        await app.WithStoreAsync(s => s.ByEmail(email).BirthDate = new DateTime(1971, 11, 2));
         await PullToRefreshAsync(app);
         await app.UntilAsync(() => daily.Initialized && !daily.IsRefreshing && !daily.SelfCareItems.Select(x => x.Title).SequenceEqual(before), "refreshed content");
     }
@@ -106,9 +103,7 @@ public class DailyTests(BackendFixture backend)
 
         // A refresh the backend refuses keeps what is shown, without a toast.
         var shown = await app.Ui(() => daily.CurrentSkyItems);
-        await app.Store.Gate.WaitAsync();
-        app.Store.ByEmail(email).BirthDate = null;
-        app.Store.Gate.Release();
+        await app.WithStoreAsync(s => s.ByEmail(email).BirthDate = null);
         await PullToRefreshAsync(app);
         await app.UntilAsync(() => !daily.IsRefreshing, "the refresh done");
         Assert.Same(shown, await app.Ui(() => daily.CurrentSkyItems));
@@ -207,10 +202,8 @@ public class DailyTests(BackendFixture backend)
     public async Task C7_BirthTime_ChangedFromDaily_ThenClearedFromTransits_DashboardReloads()
     {
         await using var app = await AppHarness.StartAsync(backend);
-        await app.SignUpWithBirthDataAsync("14:30:00");
-        var email = app.Store.Users.Last().Email;
-        var dash = await DashboardAsync(app);
-        await app.TapAsync((await app.WaitForViewModelAsync<SubscriptionPaywallViewModel>()).BackCommand);
+        var email = await app.SignUpWithBirthDataAsync("14:30:00");
+        var dash = await app.ClosePaywallAsync();
         var daily = dash.WeatherTabViewModel;
         await app.UntilAsync(() => daily.Initialized, "the Daily tab loaded");
         var houseBefore = await app.Ui(() => daily.SelfCareItems[0].Title);
@@ -249,8 +242,8 @@ public class DailyTests(BackendFixture backend)
     public async Task C7_BirthTimeChange_KeepsTheNotificationTogglesTheUserSet()
     {
         await using var app = await AppHarness.StartAsync(backend);
-        var dash = await FreeUserOnDashboardAsync(app);
-        var email = app.Store.Users.Last().Email;
+        var email = await app.SignUpWithBirthDataAsync();
+        var dash = await app.ClosePaywallAsync();
         await app.UntilAsync(() => dash.WeatherTabViewModel.Initialized, "the Daily tab loaded");
 
         // The user turns personal weather off in the notification settings.
@@ -297,15 +290,15 @@ public class DailyTests(BackendFixture backend)
     public async Task C9_ConnectionRequestFromLink_Accepted_ConnectsAndOpensConnectionsTab()
     {
         await using var app = await AppHarness.StartAsync(backend);
-        var dash = await FreeUserOnDashboardAsync(app);
-        var me = app.Store.Users.Last().UserId;
-        var request = await RequestFromGraceAsync(app);
+        var email = await app.SignUpWithBirthDataAsync();
+        var dash = await app.ClosePaywallAsync();
+        var request = await RequestFromGraceAsync(app, email);
 
         await OpenLinkAsync(app, $"https://go.example/Relationships/request?relationshipId={request.Id}");
 
         await app.UntilAsync(() => dash.SelectedIndex == 3 && dash.ConnectionsTabViewModel.Initialized, "the Connections tab");
         Assert.Equal("Connected", request.Status);
-        Assert.Equal(me, request.RelatedUserId);
+        Assert.Equal(app.Store.ByEmail(email).UserId, request.RelatedUserId);
         Assert.Contains(await app.Ui(() => dash.ConnectionsTabViewModel.Connections), c => c is ConnectionCellViewModel { DisplayName: "Grace" });
         Assert.Equal("Connection Made", Snackbar.LastShown?.Text);
     }
@@ -314,8 +307,9 @@ public class DailyTests(BackendFixture backend)
     public async Task C9_Declined_RequestDeclinedOnBackend_UnknownIdShowsError_AnsweredRequestNotOfferedAgain()
     {
         await using var app = await AppHarness.StartAsync(backend);
-        var dash = await FreeUserOnDashboardAsync(app);
-        var request = await RequestFromGraceAsync(app);
+        var email = await app.SignUpWithBirthDataAsync();
+        var dash = await app.ClosePaywallAsync();
+        var request = await RequestFromGraceAsync(app, email);
         var prompts = new List<Acr.UserDialogs.DialogPrompt>();
         Acr.UserDialogs.UserDialogs.Responder = prompt => { lock (prompts) prompts.Add(prompt); return "Decline"; };
 
@@ -345,7 +339,7 @@ public class DailyTests(BackendFixture backend)
         await app.UntilAsync(() => dash.IsPremium && dash.WeatherTabViewModel.IsPremium, "premium after redeeming");
         Assert.Equal("Offer Redeemed", Snackbar.LastShown?.Text);
         Assert.Contains(app.Store.Subscriptions, s => s.UserId == app.Store.ByEmail(email).UserId && s.TransactionId == "offer:SPRING24:anna");
-        await Task.Delay(300);
+        await app.Backend.QuietAsync();
         Assert.DoesNotContain(app.Screens, p => p is SubscriptionPaywallPage);
     }
 
@@ -353,11 +347,10 @@ public class DailyTests(BackendFixture backend)
     public async Task C10_RefusedCodes_ShowTheBackendsMessage_UserStaysFree()
     {
         await using var app = await AppHarness.StartAsync(backend);
-        var dash = await FreeUserOnDashboardAsync(app);
+        var email = await app.SignUpWithBirthDataAsync();
+        var dash = await app.ClosePaywallAsync();
         app.Store.RegisterOfferCode("ONCE");
-        await app.Store.Gate.WaitAsync();
-        app.Store.RedeemedOffers.Add((app.Store.Users.Last().UserId, "ONCE"));
-        app.Store.Gate.Release();
+        await app.WithStoreAsync(s => s.RedeemedOffers.Add((s.ByEmail(email).UserId, "ONCE")));
 
         await OpenLinkAsync(app, "https://go.example/promo/anna?code=NOSUCHCODE");
         await app.UntilAsync(() => Snackbar.LastShown?.Text == "This offer code is not valid.", "the refusal");
@@ -379,7 +372,7 @@ public class DailyTests(BackendFixture backend)
         await app.TapAsync(dash.MyProfileTabViewModel.SettingsCommand);
         await app.TapAsync((await app.WaitForViewModelAsync<ViewModels.UserProfile.ProfileSettingsViewModel>()).BackCommand);
         await app.WaitForPageAsync<DashboardPage>();
-        await Task.Delay(300);
+        await app.Backend.QuietAsync();
         Assert.Single(app.Screens, p => p is SubscriptionPaywallPage);
 
         // A new run shows it again; after a purchase, no run shows it.
@@ -388,35 +381,30 @@ public class DailyTests(BackendFixture backend)
         await app.RestartAsync();
         await app.WaitForPageAsync<DashboardPage>();
         await app.UntilAsync(() => Shell.Current.Navigation.NavigationStack.OfType<DashboardPage>().Single().BindingContext is DashboardViewModel d && d.IsPremium, "a premium dashboard");
-        await Task.Delay(300);
+        await app.Backend.QuietAsync();
         Assert.DoesNotContain(app.Screens, p => p is SubscriptionPaywallPage);
     }
 
     static async Task<DashboardViewModel> FreeUserOnDashboardAsync(AppHarness app)
     {
         await app.SignUpWithBirthDataAsync();
-        var paywall = await app.WaitForViewModelAsync<SubscriptionPaywallViewModel>();
-        await app.TapAsync(paywall.BackCommand);
-        await app.WaitForPageAsync<DashboardPage>();
-        return await DashboardAsync(app);
+        return await app.ClosePaywallAsync();
     }
 
     static Task<DashboardViewModel> DashboardAsync(AppHarness app) =>
         app.Ui(() => (DashboardViewModel)Shell.Current.Navigation.NavigationStack.OfType<DashboardPage>().Single().BindingContext);
 
     /// <summary>Grace, another user, has asked the app's user (by e-mail) to connect, as the invite route records it.</summary>
-    static async Task<Backend.Conn> RequestFromGraceAsync(AppHarness app)
+    static Task<Backend.Conn> RequestFromGraceAsync(AppHarness app, string email) => app.FromStoreAsync(s =>
     {
-        await app.Store.Gate.WaitAsync();
-        var me = app.Store.Users.Last();
+        var me = s.ByEmail(email);
         var grace = new Backend.User { Email = AppHarness.NewEmail(), FirstName = "Grace", BirthDate = new DateTime(1985, 3, 9), HasCompletedOnboarding = true };
         var request = new Backend.Conn { OwnerId = grace.UserId, RelatedUserId = me.UserId, Status = "Pending", FirstName = "Ada", Email = me.Email };
         request.RelationshipId = request.Id;
-        app.Store.Users.Add(grace);
-        app.Store.Connections.Add(request);
-        app.Store.Gate.Release();
+        s.Users.Add(grace);
+        s.Connections.Add(request);
         return request;
-    }
+    });
 
     /// <summary>The user opens a link; LormeMex has resolved it to this long URL, which reaches the app.</summary>
     static Task OpenLinkAsync(AppHarness app, string url) => app.Ui(() => app.Host.App.OnAppLinksReceived(new Uri(url)));

@@ -96,7 +96,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         await app.TapAsync(invite.InviteCommand);
         var confirmation = await app.WaitForViewModelAsync<ConfirmationGiftViewModel>();
         Assert.Empty(app.Popups);
-        var invited = await FromStoreAsync(app, s => s.Connections.Single(c => c.OwnerId == s.ByEmail(email).UserId));
+        var invited = await app.FromStoreAsync(s => s.Connections.Single(c => c.OwnerId == s.ByEmail(email).UserId));
         Assert.Equal((GracePhone, "Pending", "Grace Hopper"), (invited.PhoneNumber, invited.Status, invited.FirstName));
 
         await app.TapAsync(confirmation.GiftCommand);
@@ -108,7 +108,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
 
         await app.WaitForViewModelAsync<ConfirmationGiftViewModel>();
         Assert.Equal(new[] { GracePhone, AlanPhone }, (await GiftsFromAsync(app, email)).Select(g => g.ToPhoneNumber));
-        Assert.False(await FromStoreAsync(app, s => s.Connections.Any(c => c.PhoneNumber == AlanPhone)));
+        Assert.False(await app.FromStoreAsync(s => s.Connections.Any(c => c.PhoneNumber == AlanPhone)));
     }
 
     [Fact]
@@ -160,6 +160,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
 
         await app.TapAsync(add.AddManualChartCommand);
         var paywall = await app.WaitForViewModelAsync<ConnectionPaywallViewModel>();
+        Assert.Equal(nameof(AddConnectionViewModel), paywall.Screen);
         await app.TapAsync(paywall.EldetecAllAccessCommand);
         Assert.Same(paywall, (await app.PageOnScreenAsync()).BindingContext);
         Assert.Empty(await SubscriptionsOfAsync(app, email));
@@ -169,6 +170,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
 
         Assert.Same(add, await app.WaitForViewModelAsync<AddConnectionViewModel>());
         Assert.Equal(1, Assert.Single(await SubscriptionsOfAsync(app, email)).Type);
+        Assert.DoesNotContain(app.Screens, p => p is AddChartPage);
     }
 
     [Fact]
@@ -186,6 +188,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
 
         await app.TapAsync(confirm.AddChartCommand);
         var paywall = await app.WaitForViewModelAsync<ConnectionPaywallViewModel>();
+        Assert.Equal(nameof(ConfirmationInviteViewModel), paywall.Screen);
         CrossInAppBilling.TestStore.MarkPurchased("monthly_eldetec_all_access");
         await app.TapAsync(paywall.EldetecAllAccessCommand);
 
@@ -242,7 +245,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         var settings = await OpenSettingsAsync(app, dashboard);
         await app.TapAsync(settings.SettingSelectedCommand, await app.Ui(() => settings.Settings[0]));
         var account = await app.WaitForViewModelAsync<AccountSettingsViewModel>();
-        await app.UntilAsync(() => account.EldetecSubscriptionStatus == "ELDETEC Free", "the plan shown");
+        await app.UntilAsync(() => account.EldetecSubscriptionStatus == "ELDETEC Free" && !account.IsPremium, "the free plan shown");
 
         await app.TapAsync(account.RestoreSubscriptionCommand);
         Assert.Equal("No subscription found", Snackbar.LastShown?.Text);
@@ -434,8 +437,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
     static async Task<(string Email, DashboardViewModel Dashboard)> FreeUserOnDashboardAsync(AppHarness app)
     {
         var email = await app.SignUpWithBirthDataAsync();
-        await app.TapAsync((await app.WaitForViewModelAsync<SubscriptionPaywallViewModel>()).BackCommand);
-        return (email, await app.WaitForViewModelAsync<DashboardViewModel>());
+        return (email, await app.ClosePaywallAsync());
     }
 
     static async Task<ProfileSettingsViewModel> OpenSettingsAsync(AppHarness app, DashboardViewModel dashboard)
@@ -487,36 +489,22 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
     }
 
     /// <summary>Charts the user made earlier, on the backend.</summary>
-    static Task ChartsAsync(AppHarness app, string email, params string[] names) => WithStoreAsync(app, store =>
+    static Task ChartsAsync(AppHarness app, string email, params string[] names) => app.WithStoreAsync(store =>
     {
         foreach (var name in names)
             store.Connections.Add(new Backend.Conn { OwnerId = store.ByEmail(email).UserId, FirstName = name, BirthDate = new DateTime(1992, 3, 4) });
     });
 
     /// <summary>An invitation the user sent earlier to this phone number (the contact then shows as pending).</summary>
-    static Task PendingInviteAsync(AppHarness app, string email, string phone) => WithStoreAsync(app, store =>
+    static Task PendingInviteAsync(AppHarness app, string email, string phone) => app.WithStoreAsync(store =>
         store.Connections.Add(new Backend.Conn { OwnerId = store.ByEmail(email).UserId, Status = "Pending", FirstName = "Grace", PhoneNumber = phone }));
 
-    static async Task WithStoreAsync(AppHarness app, Action<Backend.Store> change)
-    {
-        await app.Store.Gate.WaitAsync();
-        try { change(app.Store); }
-        finally { app.Store.Gate.Release(); }
-    }
-
-    static async Task<T> FromStoreAsync<T>(AppHarness app, Func<Backend.Store, T> read)
-    {
-        await app.Store.Gate.WaitAsync();
-        try { return read(app.Store); }
-        finally { app.Store.Gate.Release(); }
-    }
-
     static Task<List<Backend.Subscription>> SubscriptionsOfAsync(AppHarness app, string email) =>
-        FromStoreAsync(app, s => s.Subscriptions.Where(x => x.UserId == s.ByEmail(email).UserId).ToList());
+        app.FromStoreAsync(s => s.Subscriptions.Where(x => x.UserId == s.ByEmail(email).UserId).ToList());
 
     static Task<List<Backend.Gift>> GiftsFromAsync(AppHarness app, string email) =>
-        FromStoreAsync(app, s => s.Gifts.Where(x => x.FromUserId == s.ByEmail(email).UserId).ToList());
+        app.FromStoreAsync(s => s.Gifts.Where(x => x.FromUserId == s.ByEmail(email).UserId).ToList());
 
     static Task<Backend.Preferences> PreferencesOfAsync(AppHarness app, string email) =>
-        FromStoreAsync(app, s => s.ByEmail(email).NotificationPreferences);
+        app.FromStoreAsync(s => s.ByEmail(email).NotificationPreferences);
 }

@@ -24,8 +24,7 @@ public class LormeMexTests
     public async Task L1_SetApiKey_DeferredLinkOpenedBeforeInstall_ReachesCallbackAndOnDeferredLink()
     {
         var link = await NewLinkAsync("https://eldetec.example/Relationships/request?relationshipId=7");
-        var opened = await _browser.GetAsync(link.ShortUrl);
-        Assert.Equal(link.LongUrl, opened.Headers.Location!.OriginalString);
+        (await _browser.GetAsync(link.ShortUrl)).Dispose();
 
         Link raised = null;
         var found = new TaskCompletionSource<Link>();

@@ -32,10 +32,11 @@ public class StartupTests(BackendFixture backend)
         await app.RestartAsync();
         await app.WaitForPageAsync<ProfilePhotoRegistrationPage>();
 
-        await app.Store.Gate.WaitAsync();
-        var user = app.Store.ByEmail(email);
-        (user.FirstName, user.BirthDate, user.HomeTown) = ("Ada", new DateTime(1990, 5, 17), "Lisbon, Portugal");
-        app.Store.Gate.Release();
+        await app.WithStoreAsync(s =>
+        {
+            var user = s.ByEmail(email);
+            (user.FirstName, user.BirthDate, user.HomeTown) = ("Ada", new DateTime(1990, 5, 17), "Lisbon, Portugal");
+        });
         await app.RestartAsync();
 
         await app.WaitForPageAsync<DashboardPage>();

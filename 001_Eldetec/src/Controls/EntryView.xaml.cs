@@ -98,7 +98,6 @@ namespace Eldetec.Controls
             if (HasMask && !string.IsNullOrEmpty(Mask)) 
             {
                 entry.Behaviors.Clear();
-				// Numeric and telephone keyboards get the same mask behavior as any other keyboard.
 				if (Keyboard == Keyboard.Numeric || Keyboard == Keyboard.Telephone) 
                 {
 					entry.Behaviors.Add(new MaskedBehavior { Mask = Mask });

@@ -96,8 +96,6 @@ public class CacheService : ICacheService
         var giftLogs = await GetObjectAsync<List<GiftLog>>(CacheKeys.GiftLogs);
         var hasSeenPaywall = await GetObjectAsync<bool>(CacheKeys.HasSeenPaywall);
         var pendungRequestId = await GetObjectAsync<string>(CacheKeys.PendingConnectionRequestId);
-        var offerCode = await GetObjectAsync<string>(CacheKeys.OfferCode);
-        var influencerCode = await GetObjectAsync<string>(CacheKeys.InfluencerCode);
         
         // Clear all cache.
         await BlobCache.Secure.InvalidateAll().ToTask();
@@ -115,8 +113,6 @@ public class CacheService : ICacheService
         await InsertObjectAsync(CacheKeys.GiftLogs, giftLogs);
         await InsertObjectAsync(CacheKeys.HasSeenPaywall, hasSeenPaywall);
         await InsertObjectAsync(CacheKeys.PendingConnectionRequestId, pendungRequestId);
-        await InsertObjectAsync(CacheKeys.OfferCode, offerCode);
-        await InsertObjectAsync(CacheKeys.InfluencerCode, influencerCode);
     }
 
     public Task Flush()

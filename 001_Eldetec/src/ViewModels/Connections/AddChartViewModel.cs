@@ -45,8 +45,8 @@ public partial class AddChartViewModel : BaseViewModel, IRecipient<GooglePlaceAu
     protected ConnectionRequest _connection;
     
     /// <summary>
-    /// Set only after a successful save; BackAsync uses it to pop one extra level past the pages
-    /// that led here.
+    /// Set only after a successful save (in EditChartViewModel also after a delete); BackAsync uses
+    /// it to pop one extra level past the pages that led here.
     /// </summary>
     protected bool _isAdded;
 

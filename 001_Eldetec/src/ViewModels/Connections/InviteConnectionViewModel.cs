@@ -156,9 +156,8 @@ public partial class InviteConnectionViewModel: BaseViewModel
                     var invited = await _connections.InviteContactAsync(new InviteContactRequest(Name, Phone, Email, BirthDate, UserId));
                     if (invited?.IsSuccess ?? false)
                     {
-                        // Sets a cache flag keyed by the resource name, which the dashboard reads
-                        // as a request to reload.
-                        await _cache.InsertObjectAsync("ReloadDashboard", true);
+                        // Sets the cache flag the dashboard reads as a request to reload.
+                        await _cache.InsertObjectAsync(Utilities.Constants.CacheKeys.ReloadDashboard, true);
                     }
                     else
                     {

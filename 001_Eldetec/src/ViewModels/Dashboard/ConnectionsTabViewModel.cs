@@ -186,9 +186,9 @@ public partial class ConnectionsTabViewModel : BaseViewModel
     [RelayCommand]
     private async Task EditChartAsync(ConnectionRequestCellViewModel cell)
     {
-        // A request waiting for the user's confirmation has no chart to edit; for it the command
-        // does nothing.
-        if (cell.Connection.StatusType != ConnectionStatus.Confirm)
+        // Only connections in Confirm status can be edited; for any other status the command does
+        // nothing.
+        if (cell.Connection.StatusType == ConnectionStatus.Confirm)
         {
             // Counts custom charts: non-Connected connections that carry a UserZodiac.
             var currentConnectionCount = _connectionsList

@@ -100,7 +100,7 @@ public class LoadingViewModel : BaseViewModel
             // instead of the dashboard.
             if (string.IsNullOrEmpty(profile?.FirstName) || profile?.BirthDate == DateTime.MinValue || profile?.BirthDate == null || string.IsNullOrEmpty(profile?.HomeTown))
             {
-                // A stored astrology level above Null lets the user resume at birth info entry;
+                // A stored astrology level above None lets the user resume at birth info entry;
                 // otherwise registration starts from the profile photo step.
                 if (introStep is not null and { SelectedAstrologyLevel: > AstrologyLevel.None })
                 {
