@@ -449,8 +449,11 @@ public static class Astro
         public object ComparisonChart(Natal other, string name) => new
         {
             Title = $"You and {name}", Body = $"Your Sun in {SignName("Sun")} and {name}'s Sun in {other.SignName("Sun")}, point by point.",
-            Comparisons = ComparedPoints.Select((p, i) => new { Index = i, Planet = p, PrimaryUserSign = SignName(p), SecondaryUserSign = other.SignName(p) }).ToList()
+            Comparisons = ComparedPoints.Select((p, i) => new { Index = i, Planet = p, PrimaryUserSign = TimedSign(p), SecondaryUserSign = other.TimedSign(p) }).ToList()
         };
+
+        /// <summary>The sign of a point; none for Moon and Rising when the birth time is unknown.</summary>
+        string? TimedSign(string point) => HasTime || point is not ("Moon" or "Rising") ? SignName(point) : null;
 
         public object Comparison(Natal other, string planet, string name)
         {

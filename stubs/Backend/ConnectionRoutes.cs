@@ -50,11 +50,8 @@ public static class ConnectionRoutes
         group.MapPost("", (ConnectionRequest body, HttpContext http, Store store) =>
         {
             var me = http.Me();
-            if (Invalid(body) is { } error)
+            if ((Invalid(body) ?? OverCap(store, me)) is { } error)
                 return error;
-            var cap = store.IsSubscribed(me.UserId) ? 10 : 2;
-            if (Charts(store, me) >= cap)
-                return BackendServer.Error($"You can keep up to {cap} charts.");
             var c = Apply(new Conn { OwnerId = me.UserId }, body);
             store.Connections.Add(c);
             return Results.Json(View(c, me, store));
@@ -63,7 +60,17 @@ public static class ConnectionRoutes
         group.MapPut("", (ConnectionRequest body, HttpContext http, Store store) =>
         {
             var me = http.Me();
-            if (store.Connections.FirstOrDefault(c => c.Id == body.Id && c.OwnerId == me.UserId) is not { } c)
+            var c = store.Connections.FirstOrDefault(c => c.Id == body.Id && c.OwnerId == me.UserId);
+            // The person asked saves the asker's chart as their own chart for that request, under the cap of a new chart.
+            if (c == null && Find(store, me, body.Id) is { Status: "Pending" } asked && asked.RelatedUserId == me.UserId)
+            {
+                c = store.Connections.FirstOrDefault(x => x.OwnerId == me.UserId && x.RelationshipId == asked.Id);
+                if (c == null && (Invalid(body) ?? OverCap(store, me)) is { } error)
+                    return error;
+                if (c == null)
+                    store.Connections.Add(c = new Conn { OwnerId = me.UserId, RelationshipId = asked.Id });
+            }
+            if (c == null)
                 return BackendServer.Error("No such chart.", 404);
             return Invalid(body) ?? Results.Json(View(Apply(c, body), me, store));
         });
@@ -167,6 +174,13 @@ public static class ConnectionRoutes
 
     /// <summary>The charts a user keeps besides connected friends.</summary>
     static int Charts(Store store, User me) => store.Connections.Count(c => c.OwnerId == me.UserId && c.Status != "Connected" && c.BirthDate != null);
+
+    /// <summary>Free users keep up to 2 charts, subscribers up to 10.</summary>
+    static IResult? OverCap(Store store, User me)
+    {
+        var cap = store.IsSubscribed(me.UserId) ? 10 : 2;
+        return Charts(store, me) >= cap ? BackendServer.Error($"You can keep up to {cap} charts.") : null;
+    }
 
     /// <summary>Seen by its owner, by the person asked, or by whoever holds the link of an invite nobody has taken up yet.</summary>
     static Conn? Find(Store store, User me, string? id)

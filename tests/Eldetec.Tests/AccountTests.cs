@@ -76,7 +76,7 @@ public class AccountTests(BackendFixture backend)
     public async Task B4_ResetWithCode_ThenLogsInAutomatically()
     {
         await using var app = await AppHarness.StartAsync(backend);
-        var email = await NewUserAsync(app, complete: true);
+        var email = await NewUserAsync(app, complete: true, "ada+" + AppHarness.NewEmail());
         var reset = await OpenResetAsync(app, email);
 
         const string newPassword = "N3wPassword!";
@@ -246,12 +246,15 @@ public class AccountTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var taken = await NewUserAsync(app, complete: false);
         var vm = await app.WaitForViewModelAsync<OnboardingStepOneViewModel>();
+        var page = await app.PageOnScreenAsync();
+        var fields = await app.Ui(() => ((IVisualTreeElement)page).GetVisualTreeDescendants().OfType<Controls.EntryValidationView>().ToList());
 
+        // What the two fields show.
         async Task<(bool, string, bool, string)> TryAsync(string email, string password)
         {
             await app.Ui(() => { vm.Email = email; vm.Password = password; vm.IsEmailError = vm.IsPasswordError = false; vm.EmailErrorText = vm.PasswordErrorText = ""; });
             await app.TapAsync(vm.CreateAccountCommand);
-            return await app.Ui(() => (vm.IsEmailError, vm.EmailErrorText, vm.IsPasswordError, vm.PasswordErrorText));
+            return await app.Ui(() => (fields[0].IsError, fields[0].ErrorText, fields[1].IsError, fields[1].ErrorText));
         }
 
         var fresh = AppHarness.NewEmail();
@@ -456,9 +459,9 @@ public class AccountTests(BackendFixture backend)
     }
 
     /// <summary>A user the backend already holds (with birth data and a phone when <paramref name="complete"/>), password <see cref="AppHarness.Password"/>.</summary>
-    static async Task<string> NewUserAsync(AppHarness app, bool complete)
+    static async Task<string> NewUserAsync(AppHarness app, bool complete, string email = null)
     {
-        var email = AppHarness.NewEmail();
+        email ??= AppHarness.NewEmail();
         await app.WithStoreAsync(s =>
         {
             var user = new Backend.User { Email = email, EmailHash = Backend.Store.Sha(email) };

@@ -159,7 +159,7 @@ public sealed class AppHarness : IAsyncDisposable
     /// their birth data as the birth step would leave it, and the app restarts into the dashboard
     /// (for a free user the paywall is pushed over it). Returns the user's e-mail.
     /// </summary>
-    public async Task<string> SignUpWithBirthDataAsync(string birthTime = "14:30:00")
+    public async Task<string> SignUpWithBirthDataAsync(string birthTime = "14:30:00", DateTime? birthDate = null)
     {
         var email = NewEmail();
         var signUp = await WaitForViewModelAsync<ViewModels.Authentication.OnboardingStepOneViewModel>();
@@ -170,7 +170,7 @@ public sealed class AppHarness : IAsyncDisposable
         await WithStoreAsync(store =>
         {
             var user = store.ByEmail(email);
-            (user.FirstName, user.BirthDate, user.BirthTime) = ("Ada", new DateTime(1990, 5, 17), birthTime);
+            (user.FirstName, user.BirthDate, user.BirthTime) = ("Ada", birthDate ?? new DateTime(1990, 5, 17), birthTime);
             (user.BirthPlace, user.HomeTown, user.PlaceId, user.HasCompletedOnboarding) = ("London, UK", "London, UK", "pl-lon-008", true);
         });
 

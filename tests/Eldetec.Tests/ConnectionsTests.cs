@@ -196,7 +196,12 @@ public class ConnectionsTests(BackendFixture backend)
     {
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app, phone: NewMobile());
-        var add = await OpenAddChartAsync(app);
+        var tab = await OpenConnectionsAsync(app);
+        // The list's cache (kept for an hour) is gone by the time the user adds a chart.
+        await app.Services.GetRequiredService<Services.Cache.ICacheService>().InvalidateAsync<Models.Response.ConnectionListResponse>(Utilities.Constants.CacheKeys.GetConnectionsAsync);
+        await app.TapAsync(tab.AddChartCommand);
+        await app.TapAsync((await app.WaitForViewModelAsync<AddConnectionViewModel>()).AddManualChartCommand);
+        var add = await app.WaitForViewModelAsync<AddChartViewModel>();
 
         await app.Ui(() => (add.Name, add.Pronoun, add.BirthDate, add.BirthTime) = ("Hana", add.Pronouns[1], new DateTime(1992, 7, 4), new TimeSpan(6, 5, 0)));
         await ChoosePlaceAsync(app, add, "Paris");
@@ -206,7 +211,6 @@ public class ConnectionsTests(BackendFixture backend)
         var saved = app.Store.Connections.Single(c => c.OwnerId == me.UserId);
         Assert.Equal(("Hana", 1, new DateTime(1992, 7, 4), "Paris, France", "pl-par-009", "06:05:00"),
             (saved.FirstName, saved.Pronoun, saved.BirthDate.Value, saved.BirthPlace, saved.PlaceId, saved.BirthTime));
-        var tab = ((DashboardViewModel)(await app.PageOnScreenAsync()).BindingContext).ConnectionsTabViewModel;
         await app.UntilAsync(() => tab.Connections?.Select(Name).SequenceEqual(["Hana"]) == true, "the new chart in the list");
     }
 
@@ -344,10 +348,15 @@ public class ConnectionsTests(BackendFixture backend)
         await app.TapAsync(tab.EditChartCommand, pia);
         var add = await app.WaitForViewModelAsync<AddChartViewModel>();
         await app.UntilAsync(() => add.Name == "Pia", "the form with Pia");
-        await app.TapAsync(add.BackCommand);
+        await app.Ui(() => (add.Pronoun, add.BirthTime) = (add.Pronouns[0], new TimeSpan(8, 15, 0)));
+        await ChoosePlaceAsync(app, add, "Paris");
+        await app.TapAsync(add.SaveCommand);
         await app.WaitForPageAsync<DashboardPage>();
+        var request = app.Store.Connections.Single(c => c.RelatedUserId == me.UserId);
+        var saved = app.Store.Connections.Single(c => c.OwnerId == me.UserId && c.RelationshipId == request.Id);
+        Assert.Equal(("Pia", "Paris, France", "Pending"), (saved.FirstName, saved.BirthPlace, request.Status));
 
-        await app.WithStoreAsync(s => s.Connections.AddRange([Chart(me, "Quinn"), Chart(me, "Rae")]));
+        await app.WithStoreAsync(s => s.Connections.Add(Chart(me, "Quinn")));
         await app.TapAsync(tab.RefreshCommand);
         await app.TapAsync(tab.EditChartCommand, pia);
         Assert.Equal(nameof(ConnectionsTabViewModel), (await app.WaitForViewModelAsync<ConnectionPaywallViewModel>()).Screen);
@@ -471,12 +480,19 @@ public class ConnectionsTests(BackendFixture backend)
     {
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app, phone: NewMobile());
-        var cara = NewMobile();
+        var (cara, dee) = (NewMobile(), NewMobile());
         Conn request = null;
         await app.WithStoreAsync(s => s.Connections.Add(request = new Conn { OwnerId = AddUser(s, "Cara", cara).UserId, RelatedUserId = me.UserId, Status = "Pending" }));
-        AddContacts(("Cara", "Baker", cara));
+        await app.WithStoreAsync(s => AddUser(s, "Dee", dee));
+        AddContacts(("Cara", "Baker", cara), ("Dee", "Ford", dee));
         var contacts = await OpenContactsAsync(app);
-        var cell = contacts.Items.Single();
+
+        // Dee uses the app too, with no request between them: the invite asks her to connect.
+        await app.TapAsync(contacts.InviteCommand, contacts.Items.Single(c => c.DisplayName == "Dee Ford"));
+        await app.UntilAsync(() => app.Popups.Count == 1 && ((ConfirmationInviteViewModel)app.Popups[0].BindingContext).Description.Contains("Dee Ford"), "the request to Dee");
+        await app.ClosePopupAsync();
+
+        var cell = contacts.Items.Single(c => c.DisplayName == "Cara Baker");
         Assert.Equal(ConnectionStatus.Confirm, cell.StatusType);
 
         await app.TapAsync(contacts.ConfirmCommand, cell);
@@ -556,7 +572,8 @@ public class ConnectionsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var me = await SignUpAsync(app);
         User bob = null;
-        await app.WithStoreAsync(s => s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }));
+        // Bob does not know his birth time.
+        await app.WithStoreAsync(s => { s.Connections.Add(new Conn { OwnerId = me.UserId, RelatedUserId = (bob = AddUser(s, "Bob")).UserId, Status = "Connected" }); bob.BirthTime = null; });
         var (mine, his) = (Astro.NatalOf(me.BirthDate, me.BirthTime), Astro.NatalOf(bob.BirthDate, bob.BirthTime));
         var chart = await OpenChartAsync(app, "Bob");
 
@@ -565,7 +582,7 @@ public class ConnectionsTests(BackendFixture backend)
         await app.UntilAsync(() => compare.Items != null, "the comparison");
 
         Assert.Equal(("Ada", "Bob"), (compare.PrimaryUser, compare.SecondaryUser));
-        Assert.Equal(new[] { ("Sun", mine.SignName("Sun"), his.SignName("Sun")), ("Moon", mine.SignName("Moon"), his.SignName("Moon")), ("Rising", mine.SignName("Ascendant"), his.SignName("Ascendant")) },
+        Assert.Equal(new[] { ("Sun", mine.SignName("Sun"), his.SignName("Sun")), ("Moon", mine.SignName("Moon"), "Unknown"), ("Rising", mine.SignName("Ascendant"), "Unknown") },
             new[] { compare.Sun, compare.Moon, compare.Rising }.Select(c => (c.Planet, c.PrimaryZodiac, c.SecondaryZodiac)));
         Assert.Equal(new[] { "Mercury", "Venus", "Mars", "Jupiter", "Saturn", "Uranus", "Neptune", "Pluto" }, compare.Items.Select(c => c.Planet));
         Assert.Equal((mine.SignName("Pluto"), his.SignName("Pluto")), (compare.Items[^1].PrimaryZodiac, compare.Items[^1].SecondaryZodiac));

@@ -170,13 +170,22 @@ public class DailyTests(BackendFixture backend)
     }
 
     [Fact]
-    public async Task C5_Daily_JumpsToTransitsTab()
+    public async Task C5_Daily_NoRemindersNow_QuietTextJumpsToTransitsTab()
     {
         await using var app = await AppHarness.StartAsync(backend);
-        var dash = await FreeUserOnDashboardAsync(app);
-        await app.UntilAsync(() => dash.WeatherTabViewModel.Initialized, "the Daily tab loaded");
+        // A birth date with no transit close to exact in the next minutes: Daily has no reminders.
+        var quiet = Enumerable.Range(0, 20000).Select(d => new DateTime(1950, 1, 1).AddDays(d)).First(d =>
+            new[] { 0, 5 }.All(m => Backend.Astro.NatalOf(d, "14:30:00")!.Reminders(DateTime.UtcNow.AddMinutes(m)).Count == 0));
+        await app.SignUpWithBirthDataAsync(birthDate: quiet);
+        var dash = await app.ClosePaywallAsync();
+        var daily = dash.WeatherTabViewModel;
+        await app.UntilAsync(() => daily.Initialized, "the Daily tab loaded");
 
-        await app.Ui(() => dash.WeatherTabViewModel.TabChangedCommand.Execute(null));
+        var page = await app.PageOnScreenAsync();
+        var text = await app.Ui(() => page.FindByName<WeatherTabView>("weatherView").GetVisualTreeDescendants().OfType<Label>()
+            .Single(l => l.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => t.Command == daily.TabChangedCommand)));
+        Assert.Equal((true, true), await app.Ui(() => (text.IsVisible, text.Text.StartsWith("Its a quieter moment"))));
+        await app.Ui(() => text.GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
 
         await app.UntilAsync(() => dash.SelectedIndex == 2 && dash.TransitsTabViewModel.Initialized, "the Transits tab loaded");
     }
@@ -234,6 +243,8 @@ public class DailyTests(BackendFixture backend)
         await app.TapAsync(popup.SubmitCommand);
 
         Assert.Null(app.Store.ByEmail(email).BirthTime);
+        var transits = dash.TransitsTabViewModel;
+        await app.UntilAsync(() => transits.Initialized && transits.IsBirthTimeNull && transits.ShortPlanetTransits?.All(t => !t.HasBirthTime) == true, "Transits reloaded without a birth time");
         await TapTabAsync(app, 1);
         await app.UntilAsync(() => daily.IsBirthTimeNull && daily.Initialized, "Daily without a birth time");
     }

@@ -146,6 +146,11 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         Assert.Equal(new[] { "eldetec_all_access_quarterly", "monthly_eldetec_all_access", "eldetec_all_access_yearly" },
             await app.Ui(() => paywall.Subscriptions.Select(s => s.Identifier).ToArray()));
         Assert.Equal("monthly_eldetec_all_access", await app.Ui(() => paywall.CurrentSubscription.Identifier));
+        // Each plan shows its price, and the button the chosen plan's period and price.
+        Assert.All(await app.Ui(() => paywall.Subscriptions.OfType<ViewModels.Subscriptions.Cells.SubscriptionTypeCellViewModel>().ToList()), s => Assert.Contains(s.Price, s.PriceText));
+        var button = await app.Ui(() => paywall.SubscriptionButtonText);
+        Assert.Contains(paywall.CurrentSubscription.Period, button);
+        Assert.EndsWith("$9.99", button);
     }
 
     [Fact]
@@ -207,6 +212,7 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         var page = await app.PageOnScreenAsync();
         await app.UntilAsync(() => ((IVisualTreeElement)page).GetVisualTreeDescendants().OfType<Button>()
             .Any(b => b.Command == earlyBird.PurchaseSubscriptionCommand && b.Text.Contains("$64.99")), "the store's early-bird price on the button");
+        Assert.All(await app.Ui(() => new[] { earlyBird.EarlyBirdTitle3Text, earlyBird.EarlyBirdBodyText, earlyBird.EarlyBirdDisclaimerText }), t => Assert.Contains("$64.99", t));
 
         await app.TapAsync(earlyBird.PurchaseSubscriptionCommand);
         Assert.Empty(await SubscriptionsOfAsync(app, email));
@@ -229,11 +235,17 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         await app.TapAsync(paywall.RestoreSubscriptionCommand);
         Assert.Equal("No subscription found", Snackbar.LastShown?.Text);
 
-        CrossInAppBilling.TestStore.MarkPurchased("eldetec_all_access_yearly", transactionDateUtc: DateTime.UtcNow.AddDays(-40));
+        // A month bought 40 days ago has run out: the server keeps the user free.
+        CrossInAppBilling.TestStore.MarkPurchased("monthly_eldetec_all_access", transactionDateUtc: DateTime.UtcNow.AddDays(-40));
+        await app.TapAsync(paywall.RestoreSubscriptionCommand);
+        Assert.Equal("No Active Subscription", Snackbar.LastShown?.Text);
+        Assert.Same(paywall, (await app.PageOnScreenAsync()).BindingContext);
+
+        CrossInAppBilling.TestStore.MarkPurchased("eldetec_all_access_yearly", transactionDateUtc: DateTime.UtcNow.AddDays(-39));
         await app.TapAsync(paywall.RestoreSubscriptionCommand);
 
         var dashboard = await app.WaitForViewModelAsync<DashboardViewModel>();
-        Assert.Equal(4, Assert.Single(await SubscriptionsOfAsync(app, email)).Type);
+        Assert.Equal(4, (await SubscriptionsOfAsync(app, email))[^1].Type);
         await app.UntilAsync(() => dashboard.IsPremium, "premium on the dashboard");
     }
 
@@ -250,11 +262,16 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         await app.TapAsync(account.RestoreSubscriptionCommand);
         Assert.Equal("No subscription found", Snackbar.LastShown?.Text);
 
+        CrossInAppBilling.TestStore.MarkPurchased("monthly_eldetec_all_access", transactionDateUtc: DateTime.UtcNow.AddDays(-40));
+        await app.TapAsync(account.RestoreSubscriptionCommand);
+        Assert.Equal("No Active Subscription", Snackbar.LastShown?.Text);
+        Assert.Equal((false, "ELDETEC Free"), await app.Ui(() => (account.IsPremium, account.EldetecSubscriptionStatus)));
+
         CrossInAppBilling.TestStore.MarkPurchased("eldetec_all_access_quarterly", transactionDateUtc: DateTime.UtcNow.AddDays(-10));
         await app.TapAsync(account.RestoreSubscriptionCommand);
         Assert.True(await app.Ui(() => account.IsPremium));
         Assert.Equal("ELDETEC All Access", await app.Ui(() => account.EldetecSubscriptionStatus));
-        Assert.Equal(2, Assert.Single(await SubscriptionsOfAsync(app, email)).Type);
+        Assert.Equal(2, (await SubscriptionsOfAsync(app, email))[^1].Type);
     }
 
     [Fact]

@@ -4,6 +4,8 @@ using Eldetec.Pages.Authentication;
 using Eldetec.Pages.Dashboard;
 using Eldetec.Pages.Shared;
 using Eldetec.Services.Cache;
+using Eldetec.Services.Weather;
+using Eldetec.Utilities.Enums;
 using Eldetec.ViewModels.Authentication;
 using Eldetec.ViewModels.Shared;
 using HeadlessHost;
@@ -157,7 +159,11 @@ public class LinksAndNotificationsTests(BackendFixture backend)
 
         LocalNotificationCenter.NotificationsEnabled = true;
         await app.Host.ResumeAsync();
-        await PendingAsync(app, r => r.Group == "CollectiveWeatherNotifications");
+        // Every future moon-in-sign, new and full moon the backend gives is kept, each under its own id.
+        var weather = app.Services.GetRequiredService<IWeatherService>();
+        var collective = (await weather.GetCurrentMoodNotifications()).Data.Count(n => n.StartDate.ToLocalTime() > DateTime.Now) +
+            (await weather.GetCurrentMoonPhaseNotifications()).Count(n => n.MoonPhase is MoonPhase.New or MoonPhase.Full && n.StartDate.ToLocalTime() > DateTime.Now);
+        await app.UntilAsync(() => LocalNotificationCenter.Current.GetPendingNotificationList().Result.Count(r => r.Group == "CollectiveWeatherNotifications") == collective, "every collective reminder");
         await PendingAsync(app, r => r.Group == "PersonalWeatherNotifications");
         Assert.True(OneSignal.User.PushSubscription.OptedIn);
         Assert.DoesNotContain(await LocalNotificationCenter.Current.GetPendingNotificationList(), r => r.Group == "LongTermTransitsEventsNotifications");

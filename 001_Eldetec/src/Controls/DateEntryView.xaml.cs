@@ -59,7 +59,7 @@ public partial class DateEntryView : ContentView
 
     private void IsOptionalPropertyChanged() => OptionalLabel.IsVisible = IsOptional;
 
-    [AutoBindable(OnChanged = nameof(IsErrorPropertyChanged))]
+    [AutoBindable(DefaultBindingMode = "TwoWay", OnChanged = nameof(IsErrorPropertyChanged))]
     private readonly bool _isError;
 
     /// <summary>

@@ -30,7 +30,7 @@ public partial class EntryValidationView : ContentView
     [AutoBindable(OnChanged = nameof(IsOptionalPropertyChanged))]
     private readonly bool _isOptional;
 
-    [AutoBindable(OnChanged = nameof(IsErrorPropertyChanged))]
+    [AutoBindable(DefaultBindingMode = "TwoWay", OnChanged = nameof(IsErrorPropertyChanged))]
     private readonly bool _isError;
 
     [AutoBindable(OnChanged = nameof(AutoFocusPropertyChanged))]

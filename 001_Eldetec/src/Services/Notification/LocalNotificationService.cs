@@ -41,6 +41,8 @@ public class LocalNotificationService(
     private bool _isSchedulingPersonalWeatherNotifications;
     private bool _isSchedulingLongTermTransitsEventsNotifications;
 
+    private static int _lastNotificationId = (int)(DateTime.UtcNow.Ticks >> 10);
+
     public Task<bool> AreNotificationsEnabled()
     {
         return _notificationService.AreNotificationsEnabled();
@@ -333,12 +335,11 @@ public class LocalNotificationService(
         string returningData,
         DateTime startTime)
     {
-        // Tick count shifted right by 10 (about 102 microseconds per unit) and truncated to int.
-        // Ids come from the call time, not the event, so calls made within the same unit can
-        // produce the same id.
+        // Ids start from the tick count shifted right by 10 (about 102 microseconds per unit),
+        // truncated to int, and grow by one per notification, so none repeats in the process.
         var request = new NotificationRequest
         {
-            NotificationId = (int)(DateTime.UtcNow.Ticks >> 10),
+            NotificationId = Interlocked.Increment(ref _lastNotificationId),
             Title = title,
             Subtitle = subtitle,
             Description = message,

@@ -91,10 +91,9 @@ namespace Eldetec.Services.Subscription
                     await _api.PrepareAndSendRequest<EldetecUserModel>(HttpMethod.Put, new Uri(builder.ToString()),
                         request);
 
-                // The cached status is true whenever a user model comes back, whatever
-                // subscription fields it holds.
-                await _cache.InsertObjectAsync("SubscriptionStatus", response?.Data != null,
-                    DateTimeOffset.UtcNow.AddHours(1));
+                // The cached status is dropped, so the next check asks the server what the
+                // update left active.
+                await _cache.InvalidateAsync<bool>("SubscriptionStatus");
 
                 return response?.Data;
             }

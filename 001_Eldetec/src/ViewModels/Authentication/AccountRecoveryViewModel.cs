@@ -105,9 +105,7 @@ public partial class AccountRecoveryViewModel : BaseViewModel
                 // The success popup is awaited before navigation, so the reset screen opens only
                 // after the popup has been pushed.
                 await ShowSuccessPopup();
-                // The email is placed into the route query without escaping, so the reset page
-                // receives it as written in the query string.
-                await _navigation.GoToAsync($"ResetPasswordViewModel?email={Email}", true);
+                await _navigation.GoToAsync($"ResetPasswordViewModel?email={Uri.EscapeDataString(Email)}", true);
             }
             else
             {

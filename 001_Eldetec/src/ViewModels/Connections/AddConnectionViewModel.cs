@@ -123,7 +123,7 @@ public partial class AddConnectionViewModel : BaseViewModel
             _dialog.ShowToast(Strings.Custom_chart_limit__10__reached, Strings.Ok, AppConstants.Blue200.ToColor(), AppConstants.Burgundy900.ToColor(), AppConstants.Burgundy900.ToColor(), Utilities.Enums.ToastLength.Long);
             return;
         }
-        else if (!IsPremium && _connections.TotalCount >= 2)
+        else if (!IsPremium && (_connections?.TotalCount ?? 0) >= 2)
             await _navigation.GoToAsync(nameof(ConnectionPaywallViewModel) + $"?Screen={nameof(AddConnectionViewModel)}", true);
         else
             await _navigation.GoToAsync(nameof(AddChartViewModel) + $"?Screen={nameof(AddConnectionViewModel)}", true);

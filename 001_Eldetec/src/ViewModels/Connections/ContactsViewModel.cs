@@ -376,7 +376,7 @@ public partial class ContactsViewModel(
 							return;
 						}
 
-						await _navigation.GoToAsync($"{nameof(ConfirmationGiftViewModel)}?{nameof(ConfirmationGiftViewModel.Name)}={cell.DisplayName}");
+						await _navigation.GoToAsync($"{nameof(ConfirmationGiftViewModel)}?{nameof(ConfirmationGiftViewModel.Name)}={Uri.EscapeDataString(cell.DisplayName)}");
 					}
 				}
 			}

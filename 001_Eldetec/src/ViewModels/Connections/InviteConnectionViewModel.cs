@@ -166,9 +166,7 @@ public partial class InviteConnectionViewModel: BaseViewModel
 
                     await PopupNavigation.Instance.PopAsync(false);
 
-                    // Name is placed in the query string unescaped, so characters such as '&' or
-                    // '=' in it change how the query reads.
-                    await _navigation.GoToAsync(nameof(ConfirmationGiftViewModel) + $"?{nameof(ConfirmationGiftViewModel.Name)}={Name}");
+                    await _navigation.GoToAsync(nameof(ConfirmationGiftViewModel) + $"?{nameof(ConfirmationGiftViewModel.Name)}={Uri.EscapeDataString(Name)}");
                 }
             }
         });
@@ -193,7 +191,7 @@ public partial class InviteConnectionViewModel: BaseViewModel
 
                 await PopupNavigation.Instance.PopAsync(false);
 
-                await _navigation.GoToAsync(nameof(ConfirmationGiftViewModel) + $"?{nameof(ConfirmationGiftViewModel.Name)}={Name}");
+                await _navigation.GoToAsync(nameof(ConfirmationGiftViewModel) + $"?{nameof(ConfirmationGiftViewModel.Name)}={Uri.EscapeDataString(Name)}");
             }
         });
     }

@@ -489,7 +489,7 @@ public partial class DashboardViewModel : BaseViewModel, IRecipient<string>
     }
  
     /// <summary>
-    /// A birth-time change invalidates the chart-based tabs. Transits keeps its Initialized flag.
+    /// A birth-time change invalidates the chart-based tabs.
     /// _initialized is restored at once, because the reload is fire-and-forget and InitAsync's
     /// first-pass work should not repeat.
     /// </summary>
@@ -500,6 +500,7 @@ public partial class DashboardViewModel : BaseViewModel, IRecipient<string>
             _initialized = false;
             WeatherTabViewModel.Initialized = false;
             MyProfileTabViewModel.Initialized = false;
+            TransitsTabViewModel.Initialized = false;
             ConnectionsTabViewModel.Initialized = false;
             _ = SelectedIndexChangedAsync(SelectedIndex);
             _initialized = true;
