@@ -1,6 +1,7 @@
 // Stands in for the Android device the app runs on: its UI thread (dispatcher and MainThread) and
 // its Essentials, installed through MAUI's internal setters, plus a record of what the device shows
-// on top of the app (browser pages, launched apps, e-mail drafts, share sheets, the settings UI).
+// on top of the app (browser pages, launched apps, e-mail drafts, share sheets, the settings UI,
+// the OS permission prompts of DevicePermissions.cs).
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
@@ -44,6 +45,9 @@ public static class HeadlessDevice
     /// <summary>Path of the photo the user picks or takes; null = the user cancels.</summary>
     public static string PhotoToPick { get; set; }
 
+    /// <summary>The user refuses the OS permission prompts (Denied); false = the user allows them.</summary>
+    public static bool RefusesPermissions { get; set; }
+
     /// <summary>
     /// Boots the device with its private storage under <paramref name="dataRoot"/> (kept data is
     /// read back; a new folder is a fresh install). May be called again: the UI thread stays, the
@@ -61,6 +65,7 @@ public static class HeadlessDevice
                 DispatcherProvider.SetCurrent(Dispatcher);
                 SetInternal(typeof(MainThread), "SetCustomImplementation",
                     (Func<bool>)(() => Dispatcher.IsMainThread), (Action<Action>)(work => Dispatcher.Dispatch(work)));
+                DevicePermissions.Patch();
             }
             foreach (var log in new System.Collections.IList[] { Opened, Emails, Shares, Crashes })
                 lock (log) log.Clear();
@@ -81,6 +86,7 @@ public static class HeadlessDevice
             SetInternal(typeof(Share), "SetDefault", apps);
             SetInternal(typeof(Contacts), "SetDefault", apps);
             SetInternal(typeof(MediaPicker), "SetDefault", apps);
+            DevicePermissions.States = new DeviceStore(Path.Combine(DataRoot, "permissions.json"));
         }
     }
 

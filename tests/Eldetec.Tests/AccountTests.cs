@@ -103,9 +103,9 @@ public class AccountTests(BackendFixture backend)
         var bytes = new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0xFF, 0xD9 };
         await File.WriteAllBytesAsync(photo, bytes);
 
-        // What PhotoCommand does with the gallery once the photo permission is granted.
         MediaGallery.PickSource = [photo];
-        await app.Ui(async () => vm.Photo = await (await MediaGallery.PickAsync(new MediaPickRequest(1, MediaFileType.Image))).Files.First().SaveToCacheAsync());
+        UserDialogs.Responder = prompt => S("Gallery");
+        await app.TapAsync(vm.PhotoCommand);
         await app.TapAsync(vm.NextCommand);
 
         await app.WaitForPageAsync<BirthRegistrationPage>();

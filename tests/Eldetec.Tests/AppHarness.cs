@@ -53,6 +53,7 @@ public sealed class AppHarness : IAsyncDisposable
         UserDialogs.Responder = DefaultResponder;
         HeadlessDevice.ContactToPick = null;
         HeadlessDevice.PhotoToPick = null;
+        HeadlessDevice.RefusesPermissions = false;
         NativeMedia.MediaGallery.PickSource = [];
         NativeMedia.MediaGallery.CaptureSource = null;
         OneSignalSDK.DotNet.OneSignal.User.PushSubscription.OptOut();

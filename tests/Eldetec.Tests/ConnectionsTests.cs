@@ -3,14 +3,12 @@ using Backend;
 using CommunityToolkit.Maui.Alerts;
 using Eldetec.Pages.Connections;
 using Eldetec.Pages.Dashboard;
-using Eldetec.Services.Navigation;
 using Eldetec.Utilities.Enums;
 using Eldetec.ViewModels.Connections;
 using Eldetec.ViewModels.Dashboard;
 using Eldetec.ViewModels.Dashboard.Cells;
 using Eldetec.ViewModels.Subscriptions;
 using HeadlessHost;
-using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel.Communication;
 using SkiaSharp.Views.Maui.Controls;
 
@@ -392,6 +390,21 @@ public class ConnectionsTests(BackendFixture backend)
     }
 
     [Fact]
+    public async Task F7_ContactsAccessRefused_StaysOnAddConnection()
+    {
+        await using var app = await AppHarness.StartAsync(backend);
+        await SignUpAsync(app, phone: NewMobile());
+        await app.TapAsync((await OpenConnectionsAsync(app)).AddChartCommand);
+        var add = await app.WaitForViewModelAsync<AddConnectionViewModel>();
+        HeadlessDevice.RefusesPermissions = true;
+
+        await app.TapAsync(add.AddContactsChartCommand);
+
+        Assert.Same(add, (await app.PageOnScreenAsync()).BindingContext);
+        Assert.DoesNotContain(app.Screens, p => p is ContactsPage);
+    }
+
+    [Fact]
     public async Task F8_InviteContact_RecordedOnBackend_ConfirmationPopup_ThenAddItsChart()
     {
         await using var app = await AppHarness.StartAsync(backend);
@@ -640,14 +653,13 @@ public class ConnectionsTests(BackendFixture backend)
     }
 
     /// <summary>
-    /// A user with a phone taps Add on the connections tab, then "from my contacts"; the contacts
-    /// permission is granted, so the app goes on to the contacts page (started past the check).
+    /// A user with a phone taps Add on the connections tab, then "from my contacts", and allows
+    /// contacts access; the app goes on to the contacts page.
     /// </summary>
     static async Task<ContactsViewModel> OpenContactsAsync(AppHarness app)
     {
         await app.TapAsync((await OpenConnectionsAsync(app)).AddChartCommand);
-        await app.WaitForViewModelAsync<AddConnectionViewModel>();
-        await app.Ui(() => app.Services.GetRequiredService<INavigationService>().GoToAsync(nameof(ContactsViewModel), true));
+        await app.TapAsync((await app.WaitForViewModelAsync<AddConnectionViewModel>()).AddContactsChartCommand);
         var contacts = await app.WaitForViewModelAsync<ContactsViewModel>();
         await app.UntilAsync(() => contacts.Items?.Count > 0 && !contacts.IsBusy, "the contacts");
         return contacts;

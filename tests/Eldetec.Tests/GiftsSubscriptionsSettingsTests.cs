@@ -456,14 +456,19 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         return notifications;
     }
 
-    /// <summary>Settings → Gift → (contacts permission granted) the contacts page in gift mode, with the given address book.</summary>
+    /// <summary>
+    /// Settings → Gift, which shows the store's gift price (Valentine's in February) → Gift, contacts
+    /// access allowed → the contacts page in gift mode, with the given address book.
+    /// </summary>
     static async Task<ContactsViewModel> GiftContactsAsync(AppHarness app, DashboardViewModel dashboard, params DeviceContact[] addressBook)
     {
         lock (HeadlessDevice.AddressBook) HeadlessDevice.AddressBook.AddRange(addressBook);
         var settings = await OpenSettingsAsync(app, dashboard);
         await app.TapAsync(settings.GiftCommand);
-        await app.WaitForViewModelAsync<GiftSubscriptionViewModel>();
-        await app.Ui(() => Nav(app).GoToAsync($"../{nameof(ContactsViewModel)}?{nameof(ContactsViewModel.GiftModeParam)}=True", true));
+        var gift = await app.WaitForViewModelAsync<GiftSubscriptionViewModel>();
+        var price = DateTime.Now.Month == 2 ? "$69.99 USD" : "$94.99 USD";
+        await app.UntilAsync(() => gift.GiftSubscriptionMessage.EndsWith(price), "the store's price");
+        await app.TapAsync(gift.GiftCommand);
         var contacts = await app.WaitForViewModelAsync<ContactsViewModel>();
         Assert.True(await app.Ui(() => contacts.GiftMode));
         return contacts;
