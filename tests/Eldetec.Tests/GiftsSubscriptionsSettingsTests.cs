@@ -35,8 +35,8 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var (email, dashboard) = await FreeUserOnDashboardAsync(app);
         await PendingInviteAsync(app, email, GracePhone);
-        var contacts = await GiftContactsAsync(app, dashboard, Contact("Grace", "Hopper", GracePhone, "Grace@Mail.Example"));
-        var grace = await CellAsync(app, contacts, "Grace Hopper");
+        var contacts = await GiftContactsAsync(app, dashboard, Contact("Grace & Ada", "Hopper", GracePhone, "Grace@Mail.Example"));
+        var grace = await CellAsync(app, contacts, "Grace & Ada Hopper");
 
         await app.TapAsync(contacts.GiftCommand, grace);
         Assert.Same(contacts, (await app.PageOnScreenAsync()).BindingContext);
@@ -47,9 +47,10 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         await app.TapAsync(contacts.GiftCommand, grace);
 
         var confirmation = await app.WaitForViewModelAsync<ConfirmationGiftViewModel>();
-        Assert.Equal("Grace Hopper", await app.Ui(() => confirmation.Name));
+        Assert.Equal("Grace & Ada Hopper", await app.Ui(() => confirmation.Name));
+        await app.UntilAsync(() => confirmation.ConfirmationGiftMessage3.Contains("Grace & Ada Hopper"), "the name in the message");
         var gift = Assert.Single(await GiftsFromAsync(app, email));
-        Assert.Equal((GracePhone, "grace@mail.example", "Grace Hopper"), (gift.ToPhoneNumber, gift.Email, gift.RecipientName));
+        Assert.Equal((GracePhone, "grace@mail.example", "Grace & Ada Hopper"), (gift.ToPhoneNumber, gift.Email, gift.RecipientName));
     }
 
     [Fact]
@@ -84,10 +85,11 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var (email, dashboard) = await FreeUserOnDashboardAsync(app);
         var contacts = await GiftContactsAsync(app, dashboard,
-            Contact("Grace", "Hopper", GracePhone), Contact("Alan", "Turing", AlanPhone));
+            Contact("Grace & Ada", "Hopper", GracePhone), Contact("Alan & Joan", "Turing", AlanPhone));
 
-        await app.TapAsync(contacts.GiftCommand, await CellAsync(app, contacts, "Grace Hopper"));
+        await app.TapAsync(contacts.GiftCommand, await CellAsync(app, contacts, "Grace & Ada Hopper"));
         var invite = (InviteConnectionViewModel)Assert.IsType<InviteConnectionPopup>(app.Popups[^1]).BindingContext;
+        await app.UntilAsync(() => invite.Description.Contains("Grace & Ada Hopper"), "the name in the invitation");
         await app.TapAsync(invite.InviteCommand);
         Assert.Single(app.Popups);
         Assert.Empty(await GiftsFromAsync(app, email));
@@ -95,18 +97,20 @@ public class GiftsSubscriptionsSettingsTests(BackendFixture backend)
         CrossInAppBilling.TestStore.MarkPurchased(GiftProduct);
         await app.TapAsync(invite.InviteCommand);
         var confirmation = await app.WaitForViewModelAsync<ConfirmationGiftViewModel>();
+        Assert.Equal("Grace & Ada Hopper", await app.Ui(() => confirmation.Name));
         Assert.Empty(app.Popups);
         var invited = await app.FromStoreAsync(s => s.Connections.Single(c => c.OwnerId == s.ByEmail(email).UserId));
-        Assert.Equal((GracePhone, "Pending", "Grace Hopper"), (invited.PhoneNumber, invited.Status, invited.FirstName));
+        Assert.Equal((GracePhone, "Pending", "Grace & Ada Hopper"), (invited.PhoneNumber, invited.Status, invited.FirstName));
 
         await app.TapAsync(confirmation.GiftCommand);
         await app.WaitForViewModelAsync<ContactsViewModel>();
         CrossInAppBilling.TestStore.MarkPurchased(GiftProduct);
-        await app.TapAsync(contacts.GiftCommand, await CellAsync(app, contacts, "Alan Turing"));
+        await app.TapAsync(contacts.GiftCommand, await CellAsync(app, contacts, "Alan & Joan Turing"));
         var skip = (InviteConnectionViewModel)app.Popups[^1].BindingContext;
         await app.TapAsync(skip.SkipCommand);
 
-        await app.WaitForViewModelAsync<ConfirmationGiftViewModel>();
+        var skipped = await app.WaitForViewModelAsync<ConfirmationGiftViewModel>();
+        Assert.Equal("Alan & Joan Turing", await app.Ui(() => skipped.Name));
         Assert.Equal(new[] { GracePhone, AlanPhone }, (await GiftsFromAsync(app, email)).Select(g => g.ToPhoneNumber));
         Assert.False(await app.FromStoreAsync(s => s.Connections.Any(c => c.PhoneNumber == AlanPhone)));
     }
