@@ -1,7 +1,5 @@
 using LormeMex.Maui;
-using ISocialAPI.Helpers.ModelsView;
 using Microsoft.Maui;
-using static ISocialAPI.ModelsAPI.ConnectionsData;
 
 namespace Eldetec.Pages.Connections;
 

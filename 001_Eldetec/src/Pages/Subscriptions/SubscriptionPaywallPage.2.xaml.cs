@@ -13,7 +13,7 @@ public partial class SubscriptionPaywallPage : BaseContentPage
     private global::Microsoft.Maui.Controls.ContentPage paywall;
     private global::Microsoft.Maui.Controls.Grid titleContainer;
     private global::Microsoft.Maui.Controls.Label titleLabel;
-    private global::CommunityToolkit.Maui.Markup.Segment segment;
+    private global::Microsoft.Maui.Controls.View segment;
     private global::Microsoft.Maui.Controls.CollectionView optionsCollectionView;
     private global::Microsoft.Maui.Controls.Button restoreButton;
     private global::Microsoft.Maui.Controls.StackLayout savePercentageContainer;

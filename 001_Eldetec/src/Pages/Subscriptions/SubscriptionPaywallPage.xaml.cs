@@ -161,8 +161,7 @@ namespace Eldetec.Pages.Subscriptions
                 SnapPointsAlignment = SnapPointsAlignment.Center,
                 SnapPointsType = SnapPointsType.MandatorySingle,
             };
-            var featureTemplate = new DataTemplate();
-            featureTemplate.LoadTemplate = () => new Cells.SubscriptionCell();
+            var featureTemplate = CreateSubscriptionCellTemplate();
             featureCarousel.ItemTemplate = featureTemplate;
             pageContainer.Children.Add(featureCarousel);
 
