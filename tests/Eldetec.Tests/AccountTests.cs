@@ -141,6 +141,8 @@ public class AccountTests(BackendFixture backend)
         Assert.Equal(("Ada", new DateTime(1990, 5, 17), "London, UK", "London", "pl-lon-008", "14:30:00"),
             (user.FirstName, user.BirthDate, user.BirthPlace, user.HomeTown, user.PlaceId, user.BirthTime));
         Assert.Null(await CachedAsync<CurrentIntroStep>(app, "CurrentIntroStep"));
+        Assert.IsType<Pages.Shared.CustomLoadingPage>(typeof(Services.Loading.LoadingService).GetField("_loading", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)!
+            .GetValue(app.Services.GetRequiredService<Services.Loading.ILoadingService>()));
         await app.WaitForViewModelAsync<SubscriptionPaywallViewModel>();
     }
 
