@@ -1,6 +1,6 @@
 // Stand-in for Akavache's static BlobCache, Registrations.Start and the IBlobCache /
-// ISecureBlobCache caches. LocalMachine, UserAccount and Secure persist to JSON files under
-// FileSystem.AppDataDirectory/blobcache/<ApplicationName>; InMemory lives only until the next Start.
+// ISecureBlobCache caches. Secure persists to a JSON file under
+// FileSystem.AppDataDirectory/blobcache/<ApplicationName>.
 using System.Reactive;
 using System.Reactive.Linq;
 using Microsoft.Maui.Storage;
@@ -33,7 +33,7 @@ public static class BlobCache
 {
     private static readonly Dictionary<string, BlobStore> Stores = [];
     private static string? _applicationName;
-    private static BlobStore? _localMachine, _userAccount, _secure, _inMemory;
+    private static BlobStore? _secure;
 
     public static string ApplicationName
     {
@@ -47,20 +47,14 @@ public static class BlobCache
         }
     }
 
-    public static IBlobCache LocalMachine => Loaded(ref _localMachine);
-    public static IBlobCache UserAccount => Loaded(ref _userAccount);
     public static ISecureBlobCache Secure => Loaded(ref _secure);
-    public static IBlobCache InMemory => Loaded(ref _inMemory);
 
     internal static void Load()
     {
         lock (Stores)
         {
             var folder = Path.Combine(FileSystem.AppDataDirectory, "blobcache", ApplicationName);
-            _localMachine = Persistent(Path.Combine(folder, "LocalMachine.json"));
-            _userAccount = Persistent(Path.Combine(folder, "UserAccount.json"));
             _secure = Persistent(Path.Combine(folder, "Secure.json"));
-            _inMemory = new BlobStore(null);
         }
     }
 
@@ -81,7 +75,7 @@ public static class BlobCache
     }
 }
 
-internal class BlobStore(string? file) : ISecureBlobCache
+internal class BlobStore(string file) : ISecureBlobCache
 {
     internal class Entry
     {
@@ -101,7 +95,7 @@ internal class BlobStore(string? file) : ISecureBlobCache
     internal void Reload()
     {
         lock (this)
-            _entries = file is not null && File.Exists(file)
+            _entries = File.Exists(file)
                 ? JsonConvert.DeserializeObject<Dictionary<string, Entry>>(File.ReadAllText(file)) ?? []
                 : [];
     }
@@ -178,8 +172,6 @@ internal class BlobStore(string? file) : ISecureBlobCache
         lock (this)
         {
             change();
-            if (file is null)
-                return;
             Directory.CreateDirectory(Path.GetDirectoryName(file)!);
             File.WriteAllText(file + ".tmp", JsonConvert.SerializeObject(_entries));
             File.Move(file + ".tmp", file, true);

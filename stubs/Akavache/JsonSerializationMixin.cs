@@ -1,5 +1,5 @@
 // Stand-in for Akavache's object extensions on IBlobCache (JSON serialization and bulk mixins):
-// GetObject, InsertObject, GetAllObjects, GetOrFetchObject, GetAndFetchLatest and the invalidations.
+// GetObject, InsertObject, GetAllObjects, GetAndFetchLatest and the invalidations.
 using System.Reactive;
 using System.Reactive.Linq;
 
@@ -15,16 +15,6 @@ public static class JsonSerializationMixin
 
     public static IObservable<IEnumerable<T>> GetAllObjects<T>(this IBlobCache cache) =>
         BlobStore.Run(() => (IEnumerable<T>)Store(cache).GetAllOfType<T>());
-
-    public static IObservable<T> GetOrFetchObject<T>(this IBlobCache cache, string key, Func<Task<T>> fetchFunc, DateTimeOffset? absoluteExpiration = null) =>
-        Observable.FromAsync(async () =>
-        {
-            if (Store(cache).TryGet<T>(key, out var cached))
-                return cached;
-            var fetched = await fetchFunc();
-            Store(cache).Insert(key, fetched, absoluteExpiration);
-            return fetched;
-        });
 
     /// <summary>Emits the cached value if there is one, then fetches, stores and emits the fresh value.</summary>
     public static IObservable<T?> GetAndFetchLatest<T>(this IBlobCache cache, string key, Func<Task<T>> fetchFunc, DateTimeOffset? absoluteExpiration = null) =>

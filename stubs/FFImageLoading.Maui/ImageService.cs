@@ -22,8 +22,6 @@ namespace FFImageLoading
 
         public Configuration Config { get; private set; } = new();
 
-        public IReadOnlyCollection<string> CachedKeys => _memoryCache.Keys.ToArray();
-
         public void Initialize(Configuration configuration) => Config = configuration;
 
         public Task InvalidateCacheAsync(CacheType cacheType)

@@ -5,14 +5,10 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static string? AppSecret { get; private set; }
-        public static IReadOnlyList<Type> StartedServices { get; private set; } = [];
         public static string? UserId { get; private set; }
 
         public static void Start(string appSecret, params Type[] services)
         {
-            AppSecret = appSecret;
-            StartedServices = services;
             Console.WriteLine($"[appcenter] started {string.Join(", ", services.Select(s => s.Name))}");
         }
 

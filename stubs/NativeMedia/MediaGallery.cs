@@ -11,7 +11,6 @@ public enum MediaFileType
 
 public interface IMediaFile : IDisposable
 {
-    string? NameWithoutExtension { get; }
     string? Extension { get; }
     string? ContentType { get; }
     MediaFileType? Type { get; }
@@ -70,7 +69,6 @@ internal class MediaFile(string path) : IMediaFile
 
     private readonly List<Stream> _opened = [];
 
-    public string? NameWithoutExtension => System.IO.Path.GetFileNameWithoutExtension(path);
     public string? Extension => System.IO.Path.GetExtension(path).TrimStart('.');
     public string? ContentType => ContentTypes.GetValueOrDefault(System.IO.Path.GetExtension(path));
 

@@ -9,7 +9,6 @@ namespace OneSignalSDK.DotNet
     public static class OneSignal
     {
         public static string? AppId { get; private set; }
-        public static string? ExternalId { get; private set; }
 
         public static IUserManager User { get; } = new UserManager();
         public static NotificationsManager Notifications { get; } = new();
@@ -22,7 +21,6 @@ namespace OneSignalSDK.DotNet
 
         public static void Login(string externalId, string? jwtBearerToken = null)
         {
-            ExternalId = externalId;
             Console.WriteLine($"[onesignal] logged in as {externalId}");
         }
 

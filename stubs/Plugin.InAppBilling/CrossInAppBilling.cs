@@ -39,8 +39,7 @@ public class InAppBillingTestStore
             ItemType = itemType,
             TransactionDateUtc = transactionDateUtc ?? DateTime.UtcNow,
             TransactionIdentifier = "GPA." + Guid.NewGuid().ToString("N")[..20],
-            State = PurchaseState.Purchased,
-            IsAcknowledged = false
+            State = PurchaseState.Purchased
         };
         lock (_purchases)
         {
@@ -104,7 +103,7 @@ internal class InAppBillingImplementation : IInAppBilling
         // As on a device when the user backs out of the store sheet.
         return bought is not null
             ? Task.FromResult(bought)
-            : Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException(PurchaseError.UserCancelled, "The user cancelled the purchase."));
+            : Task.FromException<InAppBillingPurchase>(new InAppBillingPurchaseException("The user cancelled the purchase."));
     }
 
     public Task<IEnumerable<(string Id, bool Success)>> FinalizePurchaseAsync(params string[] transactionIdentifier)
@@ -113,8 +112,6 @@ internal class InAppBillingImplementation : IInAppBilling
         var results = transactionIdentifier.Select(id =>
         {
             var purchase = purchases.FirstOrDefault(p => p.TransactionIdentifier == id);
-            if (purchase is not null)
-                purchase.IsAcknowledged = true;
             return (id, purchase is not null);
         }).ToList();
         return Task.FromResult<IEnumerable<(string Id, bool Success)>>(results);

@@ -21,11 +21,6 @@ public enum PurchaseState
     Unknown
 }
 
-public enum PurchaseError
-{
-    UserCancelled
-}
-
 public class InAppBillingProduct
 {
     public string ProductId { get; set; } = string.Empty;
@@ -42,10 +37,6 @@ public class InAppBillingPurchase
     public string TransactionIdentifier { get; set; } = string.Empty;
     public string? OriginalTransactionIdentifier { get; set; }
     public PurchaseState State { get; set; }
-    public bool? IsAcknowledged { get; set; }
 }
 
-public class InAppBillingPurchaseException(PurchaseError error, string message) : Exception(message)
-{
-    public PurchaseError PurchaseError { get; } = error;
-}
+public class InAppBillingPurchaseException(string message) : Exception(message);

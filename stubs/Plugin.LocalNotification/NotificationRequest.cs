@@ -36,9 +36,9 @@ namespace Plugin.LocalNotification
         Service
     }
 
-    public class NotificationCategory(NotificationCategoryType categoryType)
+    public class NotificationCategory
     {
-        public NotificationCategoryType CategoryType { get; } = categoryType;
+        public NotificationCategory(NotificationCategoryType categoryType) { }
     }
 }
 
