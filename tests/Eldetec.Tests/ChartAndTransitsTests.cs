@@ -286,6 +286,7 @@ public class ChartAndTransitsTests(BackendFixture backend)
                 tap.Command.Execute(tap.CommandParameter);
                 return;
             }
+        Assert.Fail("No tap gesture on the cell's " + (header ? "header" : "body"));
     });
 
     static Task TapAspectAsync(AppHarness app, Page page, string aspect, bool header = true) =>

@@ -1,6 +1,5 @@
 using System.Net.Http.Json;
 using Acr.UserDialogs;
-using Eldetec.Pages.Authentication;
 using Eldetec.Pages.Dashboard;
 using Eldetec.Pages.Shared;
 using Eldetec.Services.Cache;
@@ -30,28 +29,6 @@ public class LinksAndNotificationsTests(BackendFixture backend)
 
             Assert.IsType<AppUpdatePage>(await app.PageOnScreenAsync());
             Assert.Contains("https://play.google.com/store/apps/details?id=com.example.app.android", HeadlessDevice.Opened);
-        }
-        finally
-        {
-            await SetServerVersionAsync("1.0.0");
-        }
-    }
-
-    [Fact]
-    public async Task A2_ServerVersionBelowApps_AppRuns()
-    {
-        await SetServerVersionAsync("0.9.12");
-        try
-        {
-            await using var app = await AppHarness.StartAsync(backend);
-            await app.WaitForPageAsync<OnboardingStepOnePage>();
-            var cache = app.Services.GetRequiredService<ICacheService>();
-            await Until(() => cache.CheckIfCacheExists("IsVersionOff"));
-
-            // The app writes the flag before it decides; false: no update page comes.
-            Assert.False(await cache.GetObjectAsync<bool>("IsVersionOff"));
-            Assert.DoesNotContain(app.Screens, page => page is AppUpdatePage);
-            Assert.IsType<OnboardingStepOnePage>(await app.PageOnScreenAsync());
         }
         finally
         {

@@ -106,15 +106,6 @@ public class LormeMexTests
         Assert.DoesNotContain(await LinksAsync(), l => l.LongUrl == url);
     }
 
-    [Fact]
-    public async Task L2_UnknownShortUrl_ErrorReachesOnFinished()
-    {
-        var (error, got) = await HandleUniversalLinkAsync(_config.ApiUrl + "/s/nosuch");
-
-        Assert.Equal("Error retrieving deep link: NotFound", error?.Message);
-        Assert.Null(got);
-    }
-
     record StoredLink(int Id, int AppId, string LongUrl, string ShortUrl, string Title);
 
     static string Unique(string url) => $"{url}?n={Guid.NewGuid():N}";

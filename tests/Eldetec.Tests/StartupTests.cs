@@ -1,6 +1,7 @@
 using Eldetec.Pages.Authentication;
 using Eldetec.Pages.Dashboard;
 using Eldetec.ViewModels.Authentication;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Eldetec.Tests;
 
@@ -17,6 +18,11 @@ public class StartupTests(BackendFixture backend)
 
         Assert.IsType<AppShell>(await app.Ui(() => page.Window.Page));
         Assert.Equal(new[] { "LoadingPage", "OnboardingStepOnePage" }, app.Screens.Select(p => p.GetType().Name));
+        // The app writes the flag before it decides; false: the server's version is not above the app's, no update page comes.
+        var cache = app.Services.GetRequiredService<Services.Cache.ICacheService>();
+        for (var end = DateTime.UtcNow.AddSeconds(15); !await cache.CheckIfCacheExists("IsVersionOff"); await Task.Delay(20))
+            Assert.True(DateTime.UtcNow < end, "Timed out waiting for the version check");
+        Assert.False(await cache.GetObjectAsync<bool>("IsVersionOff"));
     }
 
     [Fact]
