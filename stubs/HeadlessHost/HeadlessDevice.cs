@@ -21,7 +21,7 @@ public static class HeadlessDevice
     /// <summary>The device's UI thread; MainThread and MAUI's dispatching both run work there.</summary>
     public static UiDispatcher Dispatcher { get; private set; }
 
-    /// <summary>The app's private storage: files/ (AppDataDirectory), cache/, shared_prefs/.</summary>
+    /// <summary>The app's private storage: files/ (AppDataDirectory), cache/, shared_prefs/; beside it the OS keeps permissions.json.</summary>
     public static string DataRoot { get; private set; }
 
     /// <summary>URIs the device opened for the app: browser, other apps, the app's settings UI.</summary>
