@@ -1,7 +1,7 @@
 // Stands in for the Android device the app runs on: its UI thread (dispatcher and MainThread) and
 // its Essentials, installed through MAUI's internal setters, plus a record of what the device shows
 // on top of the app (browser pages, launched apps, e-mail drafts, share sheets, the settings UI,
-// the OS permission prompts of DevicePermissions.cs).
+// the OS permission prompts of DevicePermissions.cs) and the renderer's view capture (ViewCapture.cs).
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
@@ -66,6 +66,7 @@ public static class HeadlessDevice
                 SetInternal(typeof(MainThread), "SetCustomImplementation",
                     (Func<bool>)(() => Dispatcher.IsMainThread), (Action<Action>)(work => Dispatcher.Dispatch(work)));
                 DevicePermissions.Patch();
+                ViewCapture.Patch();
             }
             foreach (var log in new System.Collections.IList[] { Opened, Emails, Shares, Crashes })
                 lock (log) log.Clear();

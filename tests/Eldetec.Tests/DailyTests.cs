@@ -15,6 +15,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Plugin.LocalNotification;
 using Sharpnado.Tabs;
+using System.Reflection;
 
 namespace Eldetec.Tests;
 
@@ -191,20 +192,28 @@ public class DailyTests(BackendFixture backend)
     }
 
     [Fact]
-    public async Task C6_ShareDailyCard_ReachesTheShareSheet()
+    public async Task C6_ShareIconOfEitherDailyCard_SharesItsPicture_IconShownAgain()
     {
         await using var app = await AppHarness.StartAsync(backend);
         var daily = (await FreeUserOnDashboardAsync(app)).WeatherTabViewModel;
         await app.UntilAsync(() => daily.Initialized, "the Daily tab loaded");
+        var weather = (await app.PageOnScreenAsync()).FindByName<WeatherTabView>("weatherView");
 
-        // The card's picture as the view captures it (nothing renders on this host): a small PNG.
-        var png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
-        await app.Ui(() => daily.Share("ELDETEC", "COLLECTIVE MOOD", new MemoryStream(png)));
+        foreach (var name in new[] { "CollectiveMoodShareView", "SelfCareShareView" })
+        {
+            var shares = HeadlessDevice.Shares.Count;
+            var icon = await app.Ui(() => weather.FindByName<Image>(name));
+            // The platform raises the icon's Tapped event as a tap does.
+            await app.Ui(() => typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(icon.GestureRecognizers.OfType<TapGestureRecognizer>().Single(), [icon, null]));
 
-        await app.UntilAsync(() => HeadlessDevice.Shares.Count == 1, "a share sheet");
-        var share = Assert.IsType<ShareFileRequest>(HeadlessDevice.Shares[0]);
-        Assert.Equal("ELDETEC", share.Title);
-        Assert.Equal(png, File.ReadAllBytes(share.File.FullPath));
+            await app.UntilAsync(() => HeadlessDevice.Shares.Count == shares + 1, "a share sheet from " + name);
+            var share = Assert.IsType<ShareFileRequest>(HeadlessDevice.Shares[shares]);
+            Assert.Equal("ELDETEC", share.Title);
+            Assert.NotEmpty(File.ReadAllBytes(share.File.FullPath));
+            Assert.True(await app.Ui(() => icon.IsVisible));
+        }
+        Assert.Empty(HeadlessDevice.Crashes);
     }
 
     [Fact]
