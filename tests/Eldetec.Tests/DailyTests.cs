@@ -197,12 +197,12 @@ public class DailyTests(BackendFixture backend)
         await using var app = await AppHarness.StartAsync(backend);
         var daily = (await FreeUserOnDashboardAsync(app)).WeatherTabViewModel;
         await app.UntilAsync(() => daily.Initialized, "the Daily tab loaded");
-        var weather = (await app.PageOnScreenAsync()).FindByName<WeatherTabView>("weatherView");
+        var page = await app.PageOnScreenAsync();
 
         foreach (var name in new[] { "CollectiveMoodShareView", "SelfCareShareView" })
         {
             var shares = HeadlessDevice.Shares.Count;
-            var icon = await app.Ui(() => weather.FindByName<Image>(name));
+            var icon = await app.Ui(() => page.FindByName<WeatherTabView>("weatherView").FindByName<Image>(name));
             // The platform raises the icon's Tapped event as a tap does.
             await app.Ui(() => typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(icon.GestureRecognizers.OfType<TapGestureRecognizer>().Single(), [icon, null]));
