@@ -190,7 +190,8 @@ public partial class App : Application
         {
             // Every extra-data value becomes a string so tapped remote and local notifications
             // feed ReceiveNotification the same dictionary shape.
-            var keyValuePairs = e.Notification.AdditionalData.ToDictionary(k => k.Key, k => k.Value.ToString());
+            var keyValuePairs = e.Notification.AdditionalData?.ToDictionary(k => k.Key, k => k.Value?.ToString() ?? string.Empty)
+                ?? new Dictionary<string, string>();
 
             await _localNotification.ReceiveNotification(keyValuePairs);
         });
