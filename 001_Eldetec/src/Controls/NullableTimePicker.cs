@@ -22,12 +22,12 @@ namespace Eldetec.Controls
 
             TimeSpan now = DateTime.Now.TimeOfDay;
 
-            // Time is compared exactly with the current time of day, ticks included, and only when
+            // Time is compared with the current time of day to the displayed minute, and only when
             // focus is lost; a time change itself is logged through the first clause.
             if (propertyName == TimeProperty.PropertyName ||
                 (propertyName == IsFocusedProperty.PropertyName &&
                 !IsFocused &&
-                Time == now))
+                Time is TimeSpan time && time.Hours == now.Hours && time.Minutes == now.Minutes))
             {
                 AssignValue();
             }
