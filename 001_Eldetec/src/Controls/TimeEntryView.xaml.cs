@@ -85,6 +85,7 @@ public partial class TimeEntryView
         if (SelectedTime is not null)
         {
             IsNull = false;
+            IsNullPropertyChanged();
 
             timePicker.Time = SelectedTime.Value;
             timePicker.AssignValue();
