@@ -27,6 +27,13 @@ public class SafeEnumJsonConverter : JsonConverter
         // Try to parse the value
         switch (reader.TokenType)
         {
+            case JsonToken.Null:
+                if (IsNullableType(objectType))
+                {
+                    return null;
+                }
+                break;
+
             case JsonToken.Integer:
                 var intValue = Convert.ToInt32(reader.Value);
                 // Only defined numbers are accepted. An undefined number falls back, so it never
