@@ -1,3 +1,4 @@
+using System.Globalization;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Eldetec.Resources.Strings;
 using Eldetec.Utilities.Enums;
@@ -178,15 +179,18 @@ namespace Eldetec.Models.Data
         public string BirthDateText
         {
             // Shown as month/day/year; null shows as empty.
-            get => BirthDate?.ToString("MM/dd/yyyy") ?? String.Empty;
+            get => BirthDate?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) ?? String.Empty;
             set
             {
                 if (string.Equals(BirthDateText, value))
                     return;
 
-                // Parsed with the current culture, so the text may not round-trip to the same
-                // date; empty or invalid text throws.
-                BirthDate = Convert.ToDateTime(value);
+                // Parsed month-first like the displayed text; empty text clears the date and
+                // invalid text keeps the current date.
+                if (string.IsNullOrWhiteSpace(value))
+                    BirthDate = null;
+                else if (DateTime.TryParseExact(value, "M/d/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+                    BirthDate = date;
                 OnPropertyChanged(nameof(BirthDateText));
             }
         }
