@@ -570,8 +570,8 @@ public class CurrentSkyContent : ObservableObject
     public string Description
     {
         // Trimmed on read, not on write, so the stored text keeps its whitespace; a null value
-        // throws here.
-        get { return _description.Trim(); }
+        // reads as null.
+        get { return _description?.Trim(); }
         set
         {
             // Compares the untrimmed stored value, so values differing only in whitespace still
