@@ -29,7 +29,7 @@ public partial class ChartPage : BaseContentPage
     {
         InitializeComponent();
         
-        ViewModel = viewModel;
+        BindingContext = viewModel;
         NavigationPage.SetHasNavigationBar(this, false);
         NavigationPage.SetHasBackButton(this, false);
         
