@@ -101,6 +101,9 @@ public partial class ChartPage : BaseContentPage
         {
             switch (e.StatusType)
             {
+                case GestureStatus.Started:
+                    _lastPanPoint = new SKPoint(_currentTranslation.X, _currentTranslation.Y);
+                    break;
                 case GestureStatus.Running:
                     // TotalX and TotalY are in device-independent units, while the canvas
                     // translation is in pixels, so they are multiplied by the display density.
