@@ -17,6 +17,8 @@ public partial class PlatformService
 			return;
 
 		var window = Microsoft.Maui.ApplicationModel.Platform.CurrentActivity?.GetCurrentWindow();
+		if (window is null)
+			return;
 		window.ClearFlags(Android.Views.WindowManagerFlags.TranslucentStatus);
 		window.AddFlags(Android.Views.WindowManagerFlags.DrawsSystemBarBackgrounds);
 
