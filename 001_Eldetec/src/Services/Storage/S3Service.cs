@@ -65,10 +65,12 @@ namespace Eldetec.Services.Storage
                 // The content type is fixed to image/jpeg to match the type given when the URL was
                 // requested.
                 content.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
-                await request.PutAsync(uploadUrl, content);
+                using var response = await request.PutAsync(uploadUrl, content);
+                response.EnsureSuccessStatusCode();
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
