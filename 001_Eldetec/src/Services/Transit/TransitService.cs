@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Eldetec.Models.Configuration;
@@ -41,10 +42,10 @@ namespace Eldetec.Services.Transit
             builder.AppendUrlSegment(Transits);
 
             // Like the weather calls, the transit date is added only when supplied and is
-            // formatted with the device culture.
+            // formatted with the invariant culture.
             if (transitDate.HasValue)
             {
-                builder.AppendQueryParameter(TransitDate, transitDate.Value.ToString());
+                builder.AppendQueryParameter(TransitDate, transitDate.Value.ToString(CultureInfo.InvariantCulture));
             }
 
             // The request URI here comes from builder.Uri directly, not from reparsing
@@ -63,7 +64,7 @@ namespace Eldetec.Services.Transit
 
             if (transitDate.HasValue)
             {
-                builder.AppendQueryParameter(TransitDate, transitDate.Value.ToString());
+                builder.AppendQueryParameter(TransitDate, transitDate.Value.ToString(CultureInfo.InvariantCulture));
             }
 
             var response =
