@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Eldetec.Models.Configuration;
@@ -43,11 +44,11 @@ namespace Eldetec.Services.Weather
             builder.AppendUrlSegment(Selfcare);
 
             // The date query parameter is sent only when a date is given; without it the backend
-            // chooses the date. The value uses DateTime.ToString(), so its text depends on the
-            // device's current culture.
+            // chooses the date. The value uses DateTime.ToString() with the invariant culture, so its
+            // text does not depend on the device's current culture.
             if (date != null)
             {
-                builder.AppendQueryParameter(Date, date.Value.ToString());
+                builder.AppendQueryParameter(Date, date.Value.ToString(CultureInfo.InvariantCulture));
             }
 
             var response = await _api.PrepareAndSendRequest<WeatherNotificationModel<SelfCareCheckinModel>>(HttpMethod.Get,
@@ -97,7 +98,7 @@ namespace Eldetec.Services.Weather
 
             if (date != null)
             {
-                builder.AppendQueryParameter(Date, date.Value.ToString());
+                builder.AppendQueryParameter(Date, date.Value.ToString(CultureInfo.InvariantCulture));
             }
 
             var response = await _api.PrepareAndSendRequest<WeatherNotificationModel<CurrentMoodModel>>(HttpMethod.Get,
@@ -142,7 +143,7 @@ namespace Eldetec.Services.Weather
 
             if (date != null)
             {
-                builder.AppendQueryParameter(Date, date.Value.ToString());
+                builder.AppendQueryParameter(Date, date.Value.ToString(CultureInfo.InvariantCulture));
             }
 
             var response = await _api.PrepareAndSendRequest<WeatherNotificationModel<CurrentSkyModel>>(HttpMethod.Get,
@@ -163,7 +164,7 @@ namespace Eldetec.Services.Weather
 
             if (date != null)
             {
-                builder.AppendQueryParameter(Date, date.Value.ToString());
+                builder.AppendQueryParameter(Date, date.Value.ToString(CultureInfo.InvariantCulture));
             }
 
             var response =
