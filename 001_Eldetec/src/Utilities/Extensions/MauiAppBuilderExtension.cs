@@ -9,6 +9,8 @@ using Eldetec.Services.Profile;
 using Eldetec.Services.Storage;
 using Eldetec.Services.Transit;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Maui.Hosting;
 using Eldetec.Services.Alert;
 using Eldetec.Services.Notification;
 using Eldetec.Services.Weather;
@@ -80,10 +82,10 @@ public static class MauiAppBuilderExtension
     /// </summary>
     public static MauiAppBuilder ConfigureServices(this MauiAppBuilder builder)
     {
-        // The image settings run through the options system, so Initialize runs only when
-        // IImageService options are first resolved, not here.
-        builder.Services.Configure<IImageService>(x =>
+        // The image settings are applied once when the app is built, not here.
+        builder.Services.AddSingleton<IMauiInitializeService>(new ImageServiceInitializer(services =>
         {
+            var x = services.GetRequiredService<IImageService>();
             // A zero memory cache size relies on the library's own handling of zero; images
             // otherwise live on disk for 30 days.
             x.Initialize(new Configuration
@@ -107,7 +109,7 @@ public static class MauiAppBuilderExtension
                 ExecuteCallbacksOnUIThread = false,
                 StreamChecksumsAsKeys = true,
             });
-        });
+        }));
 
         // These register the platform's current instances directly, so they are created before any
         // service asks for them.
@@ -289,5 +291,14 @@ public static class MauiAppBuilderExtension
     public static void SetBindingContext<TViewModel>(this ContentView contentView) where TViewModel : BaseViewModel
     {
         contentView.BindingContext = App.ServiceProvider.GetService(typeof(TViewModel));
+    }
+
+    private sealed class ImageServiceInitializer : IMauiInitializeService
+    {
+        private readonly Action<IServiceProvider> _initialize;
+
+        public ImageServiceInitializer(Action<IServiceProvider> initialize) => _initialize = initialize;
+
+        public void Initialize(IServiceProvider services) => _initialize(services);
     }
 }
