@@ -15,7 +15,7 @@ public static class ViewExtensions
         if(view.Y > 0)
         {
             viewY += view.Y;
-            return GetY((VisualElement)view.Parent, viewY);
+            return GetY(view.Parent as VisualElement, viewY);
         }
         else if(view.Y == 0)
         {
