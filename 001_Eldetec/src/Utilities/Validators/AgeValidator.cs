@@ -14,10 +14,12 @@ public static class AgeValidator
             return false;
 
         var today = DateTime.Today;
-        // One year is always subtracted whatever the month and day, so this gives true only when
-        // the birth year is at least 19 before this year. Example: in 2024, 2005 gives 18 and
-        // passes; 2006 gives 17 and fails even after the birthday.
-        var age = today.Year - dateTime.Value.Year - 1;
+        // One year is subtracted only when this year's birthday has not come yet, so this gives
+        // the number of full years. Example: in 2024, 2006 gives 18 and passes once the
+        // birthday has come; before it, 17 and fails.
+        var age = today.Year - dateTime.Value.Year;
+        if (dateTime.Value.Date > today.AddYears(-age))
+            age--;
 
         return age >= 18;
     }
