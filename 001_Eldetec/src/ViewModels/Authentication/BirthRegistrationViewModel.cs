@@ -381,10 +381,13 @@ public partial class BirthRegistrationViewModel : AuthenticationViewModelBase, I
             return;
         }
         
-        // Runs only after every field check passed; a failed parse leaves bday at
-        // DateTime.MinValue, so the Birthday string length check (10 or 11 chars) is the only
-        // guard on its format.
-        DateTime.TryParse(Birthday, out DateTime bday);
+        // Runs only after every field check passed; a birthday that does not parse is flagged
+        // and the submit stops here.
+        if (!DateTime.TryParse(Birthday, out DateTime bday))
+        {
+            IsBirthdayError = true;
+            return;
+        }
         
         await GetFromApiAsync(async () =>
         {
