@@ -351,11 +351,11 @@ public partial class AddChartViewModel : BaseViewModel, IRecipient<GooglePlaceAu
             {
                 // The null-forgiving uses of Pronoun, BirthDate and BirthPlace rely on the checks
                 // above having passed.
-                await _connections.AddConnectionAsync(new(Name, (PronounType)Pronoun.Value, BirthDate.Value, (GooglePlaceAutoCompletePredictionResponse)BirthPlace.Value, BirthTime));
+                await _connections.AddConnectionAsync(new(Name, (PronounType)Pronoun.Value, BirthDate.Value, (GooglePlaceAutoCompletePredictionResponse)BirthPlace.Value, IsBirthTimeNull ? null : BirthTime));
             }
             else
             {
-                await _connections.UpdateConnectionAsync(_connection.Update(Name, (PronounType)Pronoun.Value, BirthDate.Value, (GooglePlaceAutoCompletePredictionResponse)BirthPlace.Value, BirthTime));
+                await _connections.UpdateConnectionAsync(_connection.Update(Name, (PronounType)Pronoun.Value, BirthDate.Value, (GooglePlaceAutoCompletePredictionResponse)BirthPlace.Value, IsBirthTimeNull ? null : BirthTime));
             }
             // Flag read elsewhere to rebuild the dashboard after the chart list changed.
             await _cache.InsertObjectAsync("ReloadDashboard", true);
