@@ -483,7 +483,7 @@ namespace Eldetec.ViewModels.Connections
                 if (!connectionChartComparisonContentExists)
                 {
                     // A failed comparison fetch is swallowed. The screen still builds with content
-                    // left null, which means no swipe and only the default two pages.
+                    // left null, which means no swipe and no comparison pages.
                     try
                     {
                         var _ = await _cache.GetAndFetchLatest(CacheKeys.GetConnectionChartComparisonContentAsync(_request?.Id, _planet.ToText()), async () => await _connections.GetConnectionChartComparisonContentAsync(_request?.Id, _planet.ToText()), DateTimeOffset.Now.AddHours(1));
@@ -500,8 +500,9 @@ namespace Eldetec.ViewModels.Connections
                 // mode counts as premium.
                 IsSwipeable = content != null && IsPremium;
                 // Connected status gives two fixed pages plus one per comparison card, so 3 cards
-                // gives 5 pages. Any other status, or missing cards, gives 2.
-                Pages = _request?.StatusType == ConnectionStatus.Connected ? content?.Cards?.Count + 2 ?? 2 : 2;
+                // gives 5 pages, or only the about page when not swipeable. Any other status, or
+                // missing cards, gives 2.
+                Pages = _request?.StatusType == ConnectionStatus.Connected ? (IsSwipeable ? content?.Cards?.Count + 2 ?? 2 : 1) : 2;
                 // An empty or missing sign shows the Unknown text with an empty image name. It is
                 // never passed to ToZodiacImageName.
                 PrimaryZodiac = string.IsNullOrEmpty(content?.PrimaryUserSign) ? Strings.Unknown : content?.PrimaryUserSign;
