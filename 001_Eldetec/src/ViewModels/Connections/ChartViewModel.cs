@@ -259,12 +259,15 @@ public partial class ChartViewModel(
     [RelayCommand]
     private Task CompareChartAsync()
     {
+        if (_connection is null)
+            return Task.CompletedTask;
+
         var route = new UriBuilder();
         // These literal keys must match the query names CompareChartViewModel reads, since they do
         // not come from Navigation constants.
         route.AppendQueryParameter("PrimaryUser", _userProfile?.FirstName?.ToDisplayName());
         route.AppendQueryParameter("SecondaryUser", _connection?.FirstName?.ToDisplayName());
-        // This throws if no connection has loaded. Unlike the other routes, it sends the
+        // This is reached only once a connection has loaded. Unlike the other routes, it sends the
         // comparison chart itself and not a ConnectionRequest.
         route.AppendQueryParameter(Navigation.ComparisonChartParam, JsonConvert.SerializeObject(_connection!.ComparisonChart));
 
