@@ -286,10 +286,16 @@ public partial class ConfirmPhoneViewModel : BaseViewModel
     {
         // Non-digits are stripped, so pasted text such as "12-34" becomes "1234".
         newValue = Regex.Replace(newValue ?? string.Empty, "[^0-9]", string.Empty);
-        // Exactly four digits triggers verification at once without awaiting it. The stored Code
-        // keeps whatever the user typed, so the same length check in VerifyCodeAsync applies.
+        // Exactly four digits triggers verification at once without awaiting it. Code is first
+        // set to the cleaned digits, so VerifyCodeAsync sends digits only.
         if (newValue.Length == 4)
         {
+            if (!string.Equals(Code, newValue, StringComparison.Ordinal))
+            {
+                Code = newValue;
+                return;
+            }
+
             VerifyCodeAsync().ConfigureAwait(false);
         }
         else
