@@ -155,6 +155,7 @@ public partial class PlaceSearchViewModel : BaseListViewModel<GooglePlaceAutoCom
                 return;
             }
 
+            ErrorMessage = null;
             ListItems = result?.AutoCompletePlaces?.ToObservableCollection();
         }
         catch (Exception e)
