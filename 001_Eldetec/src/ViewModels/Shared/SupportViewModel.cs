@@ -169,16 +169,15 @@ public partial class SupportViewModel : BaseViewModel
         // "Gmail Mail" gives Gmail; any other name makes Enum.Parse throw, which
         // SupportOptionSelected catches and shows as a toast.
         IosEmailProviders selectedEmail = (IosEmailProviders)Enum.Parse(typeof(IosEmailProviders), emailOption.Replace(" Mail", string.Empty));
-        string subject = GetEmailSubject(emailType);
-        string body = GetEmailBody(emailType);
+        string subject = Uri.EscapeDataString(GetEmailSubject(emailType));
+        string body = Uri.EscapeDataString(GetEmailBody(emailType));
 
         switch (selectedEmail)
         {
             case IosEmailProviders.Gmail:
                 var gmailUri = _emailOptions.GetValueOrDefault(emailOption);
 
-                // Subject and body are inserted without URL escaping, so spaces, ampersands or
-                // line breaks in them go into the URI as they are.
+                // Subject and body are URL escaped before they are inserted into the URI.
                 gmailUri = $"{gmailUri}co?to={SupportDestinationAddress}&subject={subject}&body={body}";
                 await Launcher.OpenAsync(gmailUri);
                 break;
