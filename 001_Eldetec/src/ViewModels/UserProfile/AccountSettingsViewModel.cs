@@ -167,9 +167,18 @@ public partial class AccountSettingsViewModel : BaseViewModel
         var result = await Acr.UserDialogs.UserDialogs.Instance.ConfirmAsync(Strings.DeleteAccountConfirmationMessage, Strings.DeleteAccount, Strings.Delete, Strings.Cancel);
         if (result)
         {
-            // Deletion is not awaited, so its failure is neither reported nor blocks the logout
-            // and confirmation below.
-            _ = _profile.DeleteAccountAsync(AccountSettingsModel?.Email);
+            // Deletion is awaited, so a failure is reported and stops the logout and confirmation
+            // below.
+            try
+            {
+                await _profile.DeleteAccountAsync(AccountSettingsModel?.Email);
+            }
+            catch (Exception ex)
+            {
+                _logging.Log(ex);
+                _dialog.ShowToast(ex.Message, ToastType.Warning, ToastLength.Long);
+                return;
+            }
             _analytics.LogEvent("user_account_deleted");
             await LogUserOutAsync(true);
             Acr.UserDialogs.UserDialogs.Instance.Alert("Your account has been deleted.");
