@@ -126,7 +126,11 @@ public class AccountTests(BackendFixture backend)
         await app.TapAsync(vm.FirstNameCommand);
         await app.Ui(() => vm.Birthday = "05/17/1990");
         await app.TapAsync(vm.BirthPlaceCommand);
+        var search = (PlaceSearchViewModel)(await TopPopupAsync<PlaceSearchPopupPage>(app)).BindingContext;
+        await app.TapAsync(search.TextChangedCommand, new TextChangedEventArgs("", "Atlantis"));
+        Assert.Equal(S("InvalidLocationMessage"), search.ErrorMessage);
         await PickPlaceAsync(app, "Lond");
+        Assert.Null(search.ErrorMessage);
         await app.UntilAsync(() => vm.BirthPlace == "London, UK", "the place chosen");
         await app.TapAsync(vm.TimeChangedCommand, "14:30:00");
 
@@ -209,19 +213,29 @@ public class AccountTests(BackendFixture backend)
     }
 
     [Fact]
-    public async Task B10_DeleteAccount_GoneOnBackendAndSignedOut()
+    public async Task B10_DeleteAccount_RefusedKeepsTheSession_ThenGoneOnBackendAndSignedOut()
     {
         await using var app = await AppHarness.StartAsync(backend);
         var email = await LogInAsync(app);
         var vm = await OpenAccountSettingsAsync(app);
         var prompts = RecordPrompts();
+        // The account's e-mail was changed elsewhere, so the server refuses the deletion.
+        var user = app.Store.ByEmail(email);
+        await app.WithStoreAsync(_ => user.Email = "moved." + email);
+
+        await app.TapAsync(vm.DeleteAccountCommand);
+
+        await ToastAsync(app, "The e-mail does not match the account.");
+        Assert.IsType<Pages.UserProfile.AccountSettingsPage>(await app.PageOnScreenAsync());
+        Assert.NotNull(await CachedAsync<UserLoginResponse>(app, "AccessToken"));
+        await app.WithStoreAsync(_ => user.Email = email);
 
         await app.TapAsync(vm.DeleteAccountCommand);
 
         await app.WaitForPageAsync<LoginWithEmailPage>();
         await app.UntilAsync(() => app.Store.ByEmail(email) == null, "the account deleted on the backend");
-        Assert.Equal(new[] { "Confirm", "Alert" }, prompts.Select(p => p.Kind));
-        Assert.Equal("Your account has been deleted.", prompts[1].Message);
+        Assert.Equal(new[] { "Confirm", "Confirm", "Alert" }, prompts.Select(p => p.Kind));
+        Assert.Equal("Your account has been deleted.", prompts[2].Message);
         Assert.Null(await CachedAsync<UserLoginResponse>(app, "AccessToken"));
     }
 

@@ -108,7 +108,9 @@ public class ConnectionsTests(BackendFixture backend)
 
         var confirm = await app.WaitForViewModelAsync<ConfirmPhoneViewModel>();
         Assert.Equal(mobile, confirm.Phone);
-        await app.Ui(() => confirm.Code = app.Store.LastSmsCode(mobile));
+        // The code is pasted with a separator; only its digits are sent.
+        var code = app.Store.LastSmsCode(mobile);
+        await app.Ui(() => confirm.Code = code[..2] + "-" + code[2..]);
         await app.UntilAsync(() => app.Popups.Count == 1, "the confirmation popup");
         Assert.Equal(mobile, me.PhoneNumber);
         await app.TapAsync(((ConfirmationPhoneViewModel)app.Popups[0].BindingContext).BackCommand);

@@ -114,8 +114,11 @@ public class LinksAndNotificationsTests(BackendFixture backend)
         await app.SignUpWithBirthDataAsync();
         var dashboard = await app.ClosePaywallAsync();
 
+        // A push sent without extra data opens the app as it is.
+        OneSignal.Notifications.Click(null);
         OneSignal.Notifications.Click(new Dictionary<string, object> { ["Tab"] = "Transits" });
         await app.UntilAsync(() => dashboard.SelectedIndex == 2 && App.DeepLinkJson == null, "the Transits tab");
+        Assert.Empty(HeadlessDevice.Crashes);
 
         OneSignal.Notifications.Click(new Dictionary<string, object> { ["Tab"] = "Horoscope" });
         await app.UntilAsync(() => App.DeepLinkJson == null, "the push handled");

@@ -23,6 +23,8 @@ public class StartupTests(BackendFixture backend)
         for (var end = DateTime.UtcNow.AddSeconds(15); !await cache.CheckIfCacheExists("IsVersionOff"); await Task.Delay(20))
             Assert.True(DateTime.UtcNow < end, "Timed out waiting for the version check");
         Assert.False(await cache.GetObjectAsync<bool>("IsVersionOff"));
+        // The app's image settings were applied when it was built.
+        Assert.False(((FFImageLoading.ImageService)app.Services.GetRequiredService<FFImageLoading.IImageService>()).Config.FadeAnimationEnabled);
     }
 
     [Fact]
