@@ -3,11 +3,11 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 
-namespace __XamlGeneratedCode__
+namespace Eldetec.Resources.Styles
 {
-    public partial class __Type1B4D79D9C0DA15C8 : global::Microsoft.Maui.Controls.ResourceDictionary
+    public partial class Styles : global::Microsoft.Maui.Controls.ResourceDictionary
     {
-        public __Type1B4D79D9C0DA15C8()
+        public Styles()
         {
             var colors = new ResourceDictionary();
             global::Microsoft.Maui.Controls.Xaml.ResourceDictionaryHelpers.LoadFromSource(colors, new System.Uri("Resources/Styles/Colors.xaml", System.UriKind.Relative), "Resources/Styles/Colors.xaml", GetType().Assembly, null);
