@@ -1,4 +1,4 @@
-// The plain-net10.0 half of PlatformService. The Android half (PlatformService.cs) colours the
+// The plain-net10.0 half of PlatformService. The Android half (PlatformService.android.cs) colours the
 // Android status bar; this build has no status bar, so it only keeps the last colour asked for.
 using Microsoft.Maui.Graphics;
 

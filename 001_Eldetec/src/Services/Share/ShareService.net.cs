@@ -1,4 +1,4 @@
-// The plain-net10.0 half of ShareService. The Android half (ShareService.cs) hands an intent to
+// The plain-net10.0 half of ShareService. The Android half (ShareService.android.cs) hands an intent to
 // Android, which this build lacks; here the same shares go through MAUI Essentials' Share.
 using System;
 using System.IO;
