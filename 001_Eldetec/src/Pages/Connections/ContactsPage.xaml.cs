@@ -16,12 +16,12 @@ namespace Eldetec.Pages.Connections
         {
             InitializeComponent();
             this.SetBindingContext<ContactsViewModel>();
-            collectionView.ItemTemplate = new DataTemplate(() => new sm { parentValues = new object[] { this } }.LoadDataTemplate());
+            collectionView.ItemTemplate = new DataTemplate(() => new ContactRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
         }
 
         private void CollectionView_Scrolled(object sender, ItemsViewScrolledEventArgs e) => searchView.Unfocus();
 
-        private sealed partial class sm
+        private sealed partial class ContactRowTemplate
         {
             internal object[] parentValues;
 

@@ -19,7 +19,7 @@ namespace Eldetec.Pages.Subscriptions
 {
 	public partial class SubscriptionPaywallPage : global::Eldetec.Pages.BaseContentPage
 	{
-		private sealed partial class qt
+		private sealed partial class IndicatorDotTemplate
 		{
 			internal object[] parentValues;
 

@@ -172,7 +172,7 @@ namespace Eldetec.Pages.Subscriptions
             pageIndicatorView.IndicatorColor = (Color)FindStaticResource("Transparent");
             pageIndicatorView.SelectedIndicatorColor = (Color)FindStaticResource("Transparent");
             var indicatorTemplate = new DataTemplate();
-            indicatorTemplate.LoadTemplate = new qt { parentValues = new object[] { this } }.LoadDataTemplate;
+            indicatorTemplate.LoadTemplate = new IndicatorDotTemplate { parentValues = new object[] { this } }.LoadDataTemplate;
             pageIndicatorView.IndicatorTemplate = indicatorTemplate;
             pageContainer.Children.Add(pageIndicatorView);
 
