@@ -61,11 +61,11 @@ namespace Eldetec.Services.Storage
             {
                 using var stream = new MemoryStream(bytes);
                 using var content = new StreamContent(stream);
-                using var request = new HttpClient();
+                using var httpClient = new HttpClient();
                 // The content type is fixed to image/jpeg to match the type given when the URL was
                 // requested.
                 content.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
-                using var response = await request.PutAsync(uploadUrl, content);
+                using var response = await httpClient.PutAsync(uploadUrl, content);
                 response.EnsureSuccessStatusCode();
             }
             catch (Exception)

@@ -85,10 +85,10 @@ public static class MauiAppBuilderExtension
         // The image settings are applied once when the app is built, not here.
         builder.Services.AddSingleton<IMauiInitializeService>(new ImageServiceInitializer(services =>
         {
-            var x = services.GetRequiredService<IImageService>();
+            var imageService = services.GetRequiredService<IImageService>();
             // A zero memory cache size relies on the library's own handling of zero; images
             // otherwise live on disk for 30 days.
-            x.Initialize(new Configuration
+            imageService.Initialize(new Configuration
             {
 
                 MaxMemoryCacheSize = 0,

@@ -18,14 +18,14 @@ public partial class CurrentSkyCell : Microsoft.Maui.Controls.Border {
     /// </summary>
     private async void OnExpanded(object sender, CommunityToolkit.Maui.Core.ExpandedChangedEventArgs e) {
         if (e.IsExpanded) {
-            Expander IsExpander = sender as Expander;
-            if (IsExpander != null) {
-                LazyView IsLazyView = IsExpander.Content as LazyView;
-                if (IsLazyView != null && !IsLazyView.HasLazyViewLoaded) {
+            Expander expander = sender as Expander;
+            if (expander != null) {
+                LazyView lazyView = expander.Content as LazyView;
+                if (lazyView != null && !lazyView.HasLazyViewLoaded) {
                     // The load gets a one-second cancellation window, after which the token is
                     // cancelled.
-                    var TokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(1));
-                    await IsLazyView.LoadViewAsync(TokenSource.Token);
+                    var tokenSource = new CancellationTokenSource(TimeSpan.FromSeconds(1));
+                    await lazyView.LoadViewAsync(tokenSource.Token);
                 }
             }
         }
