@@ -84,8 +84,7 @@ namespace LormeMex.Maui
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var result = await response.Content.ReadFromJsonAsync<CreateOrUpdateLinkResponse>();
-                    return result;
+                    return await response.Content.ReadFromJsonAsync<CreateOrUpdateLinkResponse>();
                 }
 
                 throw new Exception("There was a problem creating the link");
@@ -119,8 +118,7 @@ namespace LormeMex.Maui
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var result = await response.Content.ReadFromJsonAsync<CreateOrUpdateLinkResponse>();
-                    return result;
+                    return await response.Content.ReadFromJsonAsync<CreateOrUpdateLinkResponse>();
                 }
 
                 throw new Exception("There was a problem updating the link");

@@ -60,7 +60,7 @@ public class CheckBox : Image
         GestureRecognizers.Add(new TapGestureRecognizer
         {
             NumberOfTapsRequired = 1,
-            Command = (ICommand)new Command(UpdateIsChecked)
+            Command = new Command(UpdateIsChecked)
         });
 
         // IsChecked starts as false, so this shows UncheckedSource. Sources set later from markup

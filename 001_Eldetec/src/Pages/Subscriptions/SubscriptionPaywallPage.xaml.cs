@@ -161,8 +161,7 @@ namespace Eldetec.Pages.Subscriptions
                 SnapPointsAlignment = SnapPointsAlignment.Center,
                 SnapPointsType = SnapPointsType.MandatorySingle,
             };
-            var featureTemplate = CreateSubscriptionCellTemplate();
-            featureCarousel.ItemTemplate = featureTemplate;
+            featureCarousel.ItemTemplate = CreateSubscriptionCellTemplate();
             pageContainer.Children.Add(featureCarousel);
 
             Grid.SetRow(pageIndicatorView, 3);
