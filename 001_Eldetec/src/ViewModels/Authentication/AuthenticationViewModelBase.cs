@@ -86,8 +86,8 @@ public abstract class AuthenticationViewModelBase : BaseViewModel
             if (currentSteps != null && currentSteps != null && currentSteps.SelectedAstrologyLevel != null &&
                 currentSteps.SelectedAstrologyLevel > 0)
             {
-                var getAstrologyLevel = (int)(currentSteps?.SelectedAstrologyLevel);
-                navigationAction?.Invoke("BirthRegistrationViewModel", new Tuple<string, string>("astrologyLevel", getAstrologyLevel.ToString()));
+                var astrologyLevel = (int)(currentSteps?.SelectedAstrologyLevel);
+                navigationAction?.Invoke("BirthRegistrationViewModel", new Tuple<string, string>("astrologyLevel", astrologyLevel.ToString()));
             }
             else
             {

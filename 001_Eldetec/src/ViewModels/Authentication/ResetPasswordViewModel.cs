@@ -193,7 +193,7 @@ public partial class ResetPasswordViewModel : AuthenticationViewModelBase
 			CloseWhenBackgroundIsClicked = false
 		});
 
-		page.Disappearing += async (sender2, e2) =>
+		page.Disappearing += async (_, _) =>
 		{
 			await GetFromApiAsync(async () =>
 			{

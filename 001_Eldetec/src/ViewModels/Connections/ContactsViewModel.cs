@@ -421,7 +421,7 @@ public partial class ContactsViewModel(
 
 				// Search is a case-insensitive prefix match on family, given or display name,
 				// applied to the cached contact list.
-				var contactsTask = string.IsNullOrEmpty(Search)
+				var filteredContacts = string.IsNullOrEmpty(Search)
 					? _contactsList
 					: _contactsList?.Where(x => x.FamilyName.StartsWith(Search, StringComparison.OrdinalIgnoreCase) 
 											 || x.GivenName.StartsWith(Search, StringComparison.OrdinalIgnoreCase) 
@@ -429,7 +429,7 @@ public partial class ContactsViewModel(
 
 				// Paging is offset based over the sorted list: page 2 with size 10 skips 20 and
 				// takes the next 10.
-				var contacts = contactsTask?.OrderBy(x => x.FamilyName)
+				var contacts = filteredContacts?.OrderBy(x => x.FamilyName)
 											.ThenBy(x => x.GivenName)
 											.Skip(_pageSize * _currentPage)
 											.Take(_pageSize);

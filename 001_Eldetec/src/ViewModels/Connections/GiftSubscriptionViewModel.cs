@@ -94,12 +94,12 @@ namespace Eldetec.ViewModels.Connections
                 await _inAppBilling.ConnectAsync();
                 var products = await _inAppBilling.GetProductInfoAsync(ItemType.InAppPurchaseConsumable, new[] { "eldetec_all_access_yearly_gift", "valentine_gift_subscription_2024" });
                 var valentineProduct = products?.FirstOrDefault(x => x.ProductId == "valentine_gift_subscription_2024");
-                var tyeoasProduct = products?.FirstOrDefault(x => x.ProductId == "eldetec_all_access_yearly_gift");
+                var yearlyGiftProduct = products?.FirstOrDefault(x => x.ProductId == "eldetec_all_access_yearly_gift");
                 // Both price fields follow the same February check, so the currency code and the
                 // price always come from the same product. If that product is missing from the
                 // store result, both are null and the message is formatted with empty values.
-                var currencyCode = _isValentineGift ? valentineProduct?.CurrencyCode : tyeoasProduct?.CurrencyCode;
-                var localizedPrice = _isValentineGift ? valentineProduct?.LocalizedPrice : tyeoasProduct?.LocalizedPrice;
+                var currencyCode = _isValentineGift ? valentineProduct?.CurrencyCode : yearlyGiftProduct?.CurrencyCode;
+                var localizedPrice = _isValentineGift ? valentineProduct?.LocalizedPrice : yearlyGiftProduct?.LocalizedPrice;
                 GiftSubscriptionMessage = string.Format(Strings.GiftSubscriptionMessage, localizedPrice, currencyCode);
             }
             catch (Exception ex)

@@ -88,7 +88,7 @@ public partial class CountryViewModel : BaseListViewModel<Models.Data.Country>
         {
             // A match on either name or dialling code keeps the country, ignoring case; for
             // example "44" or "united" both filter. An empty search restores the full list.
-            var com = !string.IsNullOrEmpty(newValue)
+            var filteredCountries = !string.IsNullOrEmpty(newValue)
                 ? _countries?.Where(x =>
                 x.Name.Contains(newValue, System.StringComparison.OrdinalIgnoreCase)
                 || x.PhoneCode.Contains(newValue, System.StringComparison.OrdinalIgnoreCase))
@@ -96,7 +96,7 @@ public partial class CountryViewModel : BaseListViewModel<Models.Data.Country>
 
             // If filtering yields null, the list becomes empty rather than null, and errors are
             // logged so typing never throws.
-            ListItems = com?.ToObservableCollection() ?? [];
+            ListItems = filteredCountries?.ToObservableCollection() ?? [];
         }
         catch (System.Exception e)
         {

@@ -72,17 +72,17 @@ public partial class EarlyBirdPaywallViewModel : BaseViewModel
         {
             await _inAppBilling.ConnectAsync();
             var productInfo = await _inAppBilling.GetProductInfoAsync(ItemType.Subscription, "eldetec_all_access_yearly", "eldetec_all_access_early_bird");
-            var subAmount1 = productInfo?.FirstOrDefault(x => x.ProductId == "eldetec_all_access_yearly")?.LocalizedPrice ?? "$89.99";
+            var yearlyPrice = productInfo?.FirstOrDefault(x => x.ProductId == "eldetec_all_access_yearly")?.LocalizedPrice ?? "$89.99";
             var launch = productInfo?.FirstOrDefault(x => x.ProductId == "eldetec_all_access_early_bird");
             if (launch != null)
             {
                 double price = launch.MicrosPrice / 1000000d / 12d;
-                var subAmount2 = launch.LocalizedPrice ?? "$69.99";
-                var subAmount3 = $"{(Math.Truncate(price * 100) / 100):N2}" ?? "$5.99";
-                EarlyBirdTitle3Text = string.Format(Strings.EarlyBirdTitle3, subAmount2);
-                EarlyBirdBodyText = string.Format(Strings.EarlyBirdBody, subAmount2, subAmount3);
-                EarlyBirdDisclaimerText = string.Format(Strings.EarlyBirdDisclaimer, subAmount2, subAmount1);
-                SubscribeNowText = string.Format(Strings.Subscribe_Now_for__0__Year, subAmount2);
+                var earlyBirdPrice = launch.LocalizedPrice ?? "$69.99";
+                var earlyBirdMonthlyPrice = $"{(Math.Truncate(price * 100) / 100):N2}" ?? "$5.99";
+                EarlyBirdTitle3Text = string.Format(Strings.EarlyBirdTitle3, earlyBirdPrice);
+                EarlyBirdBodyText = string.Format(Strings.EarlyBirdBody, earlyBirdPrice, earlyBirdMonthlyPrice);
+                EarlyBirdDisclaimerText = string.Format(Strings.EarlyBirdDisclaimer, earlyBirdPrice, yearlyPrice);
+                SubscribeNowText = string.Format(Strings.Subscribe_Now_for__0__Year, earlyBirdPrice);
             }
         }
         catch (Exception e)

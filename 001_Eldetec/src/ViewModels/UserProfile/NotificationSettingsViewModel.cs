@@ -189,10 +189,9 @@ public partial class NotificationSettingsViewModel : BaseViewModel
                 }
                 // The full preferences object is sent, not just the changed flag, so every field
                 // must already reflect the current state loaded at init.
-                var updateProfileResult = await _profile.UpdateNotificationPreferencesAsync(_notificationPreferences);
                 // The server's returned profile replaces the cached one so later screens read the
                 // updated preferences.
-                _userProfile = updateProfileResult;
+                _userProfile = await _profile.UpdateNotificationPreferencesAsync(_notificationPreferences);
                 await _cache.InsertObjectAsync("UserProfile", _userProfile);
             }, showLoadingSpinner: false);
             // Logged even when the update failed, since it runs after GetFromApiAsync, reporting
@@ -229,24 +228,24 @@ public partial class NotificationSettingsViewModel : BaseViewModel
             var hasLocalNotifications = await _localNotification.AreNotificationsEnabled();
             if (hasLocalNotifications)
             {
-                var canConnectCollective = await _cache.GetObjectAsync<bool>("CollectiveWeatherNotifications");
+                var isCollectiveEnabled = await _cache.GetObjectAsync<bool>("CollectiveWeatherNotifications");
                 // Cached flags default to false when never stored, so a first run shows every
                 // toggle off.
-                Notifications.FirstOrDefault(x => x.Title == Strings.Collective_Weather)!.IsSelected = canConnectCollective;
-                _notificationPreferences.CollectiveNotification = canConnectCollective;
+                Notifications.FirstOrDefault(x => x.Title == Strings.Collective_Weather)!.IsSelected = isCollectiveEnabled;
+                _notificationPreferences.CollectiveNotification = isCollectiveEnabled;
 
-                var canConnectPersonal = await _cache.GetObjectAsync<bool>("PersonalWeatherNotifications");
-                Notifications.FirstOrDefault(x => x.Title == Strings.Personal_Weather)!.IsSelected = canConnectPersonal;
-                _notificationPreferences.PersonalNotification = canConnectPersonal;
+                var isPersonalEnabled = await _cache.GetObjectAsync<bool>("PersonalWeatherNotifications");
+                Notifications.FirstOrDefault(x => x.Title == Strings.Personal_Weather)!.IsSelected = isPersonalEnabled;
+                _notificationPreferences.PersonalNotification = isPersonalEnabled;
 
                 // Without premium the transit flag is forced off in both cache and scheduled
                 // notifications, so a lapsed subscription stops those reminders even if they were
                 // on.
                 if (IsPremium)
                 {
-                    var canConnectLongTermTransits = await _cache.GetObjectAsync<bool>("LongTermTransitsEventsNotifications");
-                    Notifications.FirstOrDefault(x => x.Title == Long_Term_Transit_Events)!.IsSelected = canConnectLongTermTransits;
-                    _notificationPreferences.LongTermTransitNotification = canConnectLongTermTransits;
+                    var isLongTermTransitsEnabled = await _cache.GetObjectAsync<bool>("LongTermTransitsEventsNotifications");
+                    Notifications.FirstOrDefault(x => x.Title == Long_Term_Transit_Events)!.IsSelected = isLongTermTransitsEnabled;
+                    _notificationPreferences.LongTermTransitNotification = isLongTermTransitsEnabled;
                 }
                 else
                 {
