@@ -22,9 +22,6 @@ namespace Eldetec.ViewModels.Authentication;
 
 public partial class ProfilePhotoRegistrationViewModel : AuthenticationViewModelBase
 {
-    /// <summary>
-    /// Comments go by what the shown code does, not by names alone.
-    /// </summary>
     readonly IS3Service _s3;
     readonly IMediaService _media;
     readonly IAnalyticsService _analytics;

@@ -249,7 +249,7 @@ public partial class EditAccountSettingsViewModel : BaseViewModel, IRecipient<Go
                 // Any change to birth date, time or place, or switching to unknown birth time,
                 // sets this flag, and the flag also drives the cache reset and reminder
                 // rescheduling below.
-                requestModel.KeepSunArchetype = requestModel.BirthTime.HasValue || requestModel.IsUnknownBirthTime || requestModel.BirthDate.HasValue || !string.IsNullOrEmpty(requestModel.BirthPlace) ? true : false;
+                requestModel.KeepSunArchetype = requestModel.BirthTime.HasValue || requestModel.IsUnknownBirthTime || requestModel.BirthDate.HasValue || !string.IsNullOrEmpty(requestModel.BirthPlace);
 
                 var userProfile = await _profile.UpdatePersonalInfoAsync(requestModel);
 
