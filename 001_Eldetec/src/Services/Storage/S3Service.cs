@@ -57,21 +57,14 @@ namespace Eldetec.Services.Storage
         /// </summary>
         public async Task UploadFileAsync(string uploadUrl, byte[] bytes)
         {
-            try
-            {
-                using var stream = new MemoryStream(bytes);
-                using var content = new StreamContent(stream);
-                using var httpClient = new HttpClient();
-                // The content type is fixed to image/jpeg to match the type given when the URL was
-                // requested.
-                content.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
-                using var response = await httpClient.PutAsync(uploadUrl, content);
-                response.EnsureSuccessStatusCode();
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            using var stream = new MemoryStream(bytes);
+            using var content = new StreamContent(stream);
+            using var httpClient = new HttpClient();
+            // The content type is fixed to image/jpeg to match the type given when the URL was
+            // requested.
+            content.Headers.ContentType = new MediaTypeHeaderValue("image/jpeg");
+            using var response = await httpClient.PutAsync(uploadUrl, content);
+            response.EnsureSuccessStatusCode();
         }
     }
 }
