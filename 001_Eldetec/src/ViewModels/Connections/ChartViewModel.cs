@@ -266,10 +266,10 @@ public partial class ChartViewModel(
         // These literal keys must match the query names CompareChartViewModel reads, since they do
         // not come from Navigation constants.
         route.AppendQueryParameter("PrimaryUser", _userProfile?.FirstName?.ToDisplayName());
-        route.AppendQueryParameter("SecondaryUser", _connection?.FirstName?.ToDisplayName());
+        route.AppendQueryParameter("SecondaryUser", _connection.FirstName?.ToDisplayName());
         // This is reached only once a connection has loaded. Unlike the other routes, it sends the
         // comparison chart itself and not a ConnectionRequest.
-        route.AppendQueryParameter(Navigation.ComparisonChartParam, JsonConvert.SerializeObject(_connection!.ComparisonChart));
+        route.AppendQueryParameter(Navigation.ComparisonChartParam, JsonConvert.SerializeObject(_connection.ComparisonChart));
 
         return _navigation.GoToAsync($"{nameof(CompareChartViewModel)}{route.Query}", true);
     }
