@@ -189,9 +189,9 @@ public partial class App : Application
         MainThread.BeginInvokeOnMainThread(async () =>
         {
             // Every extra-data value becomes a string so tapped remote and local notifications
-            // feed ReceiveNotification the same dictionary shape.
-            var keyValuePairs = e.Notification.AdditionalData?.ToDictionary(k => k.Key, k => k.Value?.ToString() ?? string.Empty)
-                ?? new Dictionary<string, string>();
+            // feed ReceiveNotification the same dictionary shape; a push without extra data
+            // passes null, which ReceiveNotification takes as no payload.
+            var keyValuePairs = e.Notification.AdditionalData?.ToDictionary(k => k.Key, k => k.Value?.ToString() ?? string.Empty);
 
             await _localNotification.ReceiveNotification(keyValuePairs);
         });
