@@ -3,6 +3,7 @@ using Eldetec.Utilities.Constants;
 using Maui.BindableProperty.Generator.Core;
 using Microsoft.Maui.Controls;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Eldetec.Resources.Strings;
 
@@ -28,10 +29,9 @@ public partial class DateEntryView : ContentView
     private void EntryTextPropertyChanged()
 	{
 		// Text that doesn't parse as a date (null or empty included) changes nothing, so the
-		// picker keeps its previous date and the placeholder keeps its visibility. Parsing follows
-		// the current culture, which may read "03/04/2024" differently from the "MM/dd/yyyy" text
-		// this control writes.
-		if (DateTime.TryParse(EntryText, out var result))
+		// picker keeps its previous date and the placeholder keeps its visibility. Parsing is
+		// month-first whatever the culture, like the "MM/dd/yyyy" text this control writes.
+		if (DateTime.TryParse(EntryText, CultureInfo.InvariantCulture, DateTimeStyles.None, out var result))
 		{
 			PlaceHolderLabel.IsVisible = false;
 			DatePickerEntry.IsVisible = true;
@@ -127,7 +127,7 @@ public partial class DateEntryView : ContentView
         DatePickerEntry.Focus();
         // Writing EntryText sets off EntryTextPropertyChanged, which parses this text back and
         // sets the picker to the same date. With Date 2024-03-04 this stores "03/04/2024".
-        EntryText = DatePickerEntry.Date?.ToString("MM/dd/yyyy");
+        EntryText = DatePickerEntry.Date?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
     }
 
     #endregion
@@ -161,7 +161,7 @@ public partial class DateEntryView : ContentView
 
         // Same "MM/dd/yyyy" format as the picker's Format and the tap handler, so the stored text
         // always has one shape.
-        EntryText = e.NewDate?.ToString("MM/dd/yyyy");
+        EntryText = e.NewDate?.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
     }
 
     private async Task DelayAndFocusEntryAsync(DatePicker picker)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Reactive.Linq;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -383,7 +384,7 @@ public partial class BirthRegistrationViewModel : AuthenticationViewModelBase, I
         
         // Runs only after every field check passed; a birthday that does not parse is flagged
         // and the submit stops here.
-        if (!DateTime.TryParse(Birthday, out DateTime bday))
+        if (!DateTime.TryParse(Birthday, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime bday))
         {
             IsBirthdayError = true;
             return;
